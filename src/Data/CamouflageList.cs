@@ -1,0 +1,199 @@
+using System;
+using System.Collections.Generic;
+using Data.PlayerInfo.UserInfo.WalletInfo;
+using Default;
+using UnityEngine;
+
+namespace Data
+{
+    [CreateAssetMenu(fileName = "Assets/Resources/Data/CamouflageList",
+        menuName = "GameConfigs/Data/CamouflageList", order = 1)]
+    public class CamouflageList : ScriptableObject
+    {
+        private static CamouflageList instance;
+        public List<CamouflageInfo> items;
+
+        static Dictionary<string, CamouflageInfo> camouflageByName;
+        static Dictionary<int, CamouflageInfo> camouflageById;
+        static Action onLoadEnd;
+
+        public static void Init()
+        {
+            if (instance != null)
+            {
+                return;
+            }
+
+            instance = Resources.Load<CamouflageList>("Data/CamouflageList");
+            instance.FillDictionaries();
+        }
+
+        void FillDictionaries()
+        {
+            camouflageByName = new Dictionary<string, CamouflageInfo>();
+            camouflageById = new Dictionary<int, CamouflageInfo>();
+            for (int i = 0; i < items.Count; i++)
+            {
+                camouflageByName.Add(items[i].Name, items[i]);
+                camouflageById.Add(items[i].ID, items[i]);
+            }
+        }
+
+        public static CamouflageInfo GetCamouflage(int camouflageId)
+        {
+            Init();
+            CamouflageInfo camouflageInfo;
+            if (camouflageById.TryGetValue(camouflageId, out camouflageInfo))
+            {
+                return camouflageInfo;
+            }
+
+            return null;
+        }
+
+        public static CamouflageInfo GetCamouflage(string camouflageName)
+        {
+            Init();
+            CamouflageInfo camouflageInfo;
+            if (camouflageByName.TryGetValue(camouflageName, out camouflageInfo))
+            {
+                return camouflageInfo;
+            }
+
+            return null;
+        }
+
+        static string[] tableColumnTitles = new[]
+        {
+            "ID", "Name", "PriceType", "PriceValue", "SortingOrder", "Damage", "Reload", "Health", "Speed", "Mobility",
+            "Armor"
+        };
+
+        public static List<CamouflageInfo> GetAllCamouflages()
+        {
+            Init();
+            return instance.items;
+        }
+
+        public static void Parser(string handlerText)
+        {
+            if (handlerText == null)
+            {
+                LoadEnd();
+                return;
+            }
+
+            try
+            {
+                var lines = handlerText.Split('\n');
+                var tableHeader = lines[0].Split('\t');
+                for (int i = 0; i < tableHeader.Length; i++)
+                {
+                    if (tableHeader[i].Length > 0)
+                    {
+                        tableHeader[i] = tableHeader[i].Replace("\r", "");
+                    }
+                }
+
+                for (int i = 1; i < lines.Length; i++)
+                {
+                    var values = lines[i].Split('\t');
+                    if (values.Length == 0 || string.IsNullOrEmpty(values[0]))
+                    {
+                        continue;
+                    }
+
+                    var id = int.Parse(values[0]);
+                    CamouflageInfo weapon = null;
+                    for (int j = 0; j < instance.items.Count; j++)
+                    {
+                        if (instance.items[j].ID == id)
+                        {
+                            weapon = instance.items[j];
+                            break;
+                        }
+                    }
+
+                    if (weapon == null)
+                    {
+                        throw new Exception("Unknown weapon id=" + id);
+                    }
+
+                    for (int j = 1; j < values.Length; j++)
+                    {
+                        string val = values[j].Replace("\r", "");
+                        if (val.Length == 0)
+                        {
+                            continue;
+                        }
+
+                        switch (tableHeader[j])
+                        {
+                            case "ID":
+                                weapon.ID = int.Parse(val);
+                                break;
+                            case "Name":
+                                weapon.Name = val;
+                                break;
+                            case "SortingOrder":
+                                weapon.SortingOrder = int.Parse(val);
+                                break;
+                            case "PriceType":
+                                if (weapon.Price == null)
+                                {
+                                    weapon.Price = new Price();
+                                }
+
+                                weapon.Price.Type =
+                                    val.ToLower().Equals("hard") ? MoneyType.HardMoney : MoneyType.SoftMoney;
+                                break;
+                            case "PriceValue":
+                                if (weapon.Price == null)
+                                {
+                                    weapon.Price = new Price();
+                                }
+
+                                weapon.Price.Value = int.Parse(val);
+                                break;
+                            case "Damage":
+                                weapon.SetStat(TankInfo.TankStat.StatType.Damage, float.Parse(val.Replace(',', '.')));
+                                break;
+                            case "Reload":
+                                weapon.SetStat(TankInfo.TankStat.StatType.Reload, float.Parse(val.Replace(',', '.')));
+                                break;
+                            case "Health":
+                                weapon.SetStat(TankInfo.TankStat.StatType.Health, float.Parse(val.Replace(',', '.')));
+                                break;
+                            case "Speed":
+                                weapon.SetStat(TankInfo.TankStat.StatType.Speed, float.Parse(val.Replace(',', '.')));
+                                break;
+                            case "Mobility":
+                                weapon.SetStat(TankInfo.TankStat.StatType.Mobility, float.Parse(val.Replace(',', '.')));
+                                break;
+                            case "Armor":
+                                weapon.SetStat(TankInfo.TankStat.StatType.Armor, float.Parse(val.Replace(',', '.')));
+                                break;
+                        }
+                    }
+                }
+            }
+            catch (Exception e)
+            {
+                Debug.LogError(e);
+            }
+
+            LoadEnd();
+            Debug.Log("CamouflageList Parse end");
+        }
+
+        static void LoadEnd()
+        {
+            instance.FillDictionaries();
+            if (onLoadEnd != null)
+            {
+                onLoadEnd();
+                onLoadEnd = null;
+            }
+        }
+    }
+}

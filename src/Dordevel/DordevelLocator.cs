@@ -1,0 +1,26 @@
+using UnityEngine;
+
+namespace Dordevel
+{
+    public class DordevelLocator
+    {
+        private static DordevelPlugin _instance;
+
+        public static IDordevel getPlugin()
+        {
+            if (_instance == null)
+            {
+                _instance = Object.FindObjectOfType<DordevelPlugin>();
+            }
+            
+            if (_instance == null)
+            {
+                var gameObject = new GameObject("DordevelPlugin");
+                gameObject.AddComponent<DordevelAds>();
+                _instance = gameObject.AddComponent<DordevelPlugin>();
+            }
+
+            return _instance;
+        }
+    }
+}

@@ -1,0 +1,110 @@
+using UnityEngine;
+
+using Game.Objects;
+using Game.Objects.Affectors;
+
+namespace Game
+{
+[RequireComponent(typeof (Rigidbody))]
+public class BulletGrenade : BulletBase
+{
+	[SerializeField][Range(0, 100)] int bouncesToExplode = 1;
+	[SerializeField][Range(0, 30)] float timeToExplode = 5.0f;
+    [SerializeField] [Range(1, 10)] float explosionRadius = 1.0f;
+	[SerializeField] ZoneObject damageObject;
+    [SerializeField] Affector affectorPrefab;
+
+    private Rigidbody body;
+
+    private int bouncesCount;
+
+	public override void Launch(BulletParams bulletParams)
+	{
+		@params = bulletParams;
+        body = GetComponent<Rigidbody>();
+
+		bouncesCount = 0;
+		CancelInvoke();
+		IsActive = true;
+
+        Invoke("Explode", timeToExplode);
+
+		transform.position = @params.StartPosition;
+        transform.rotation = Random.rotation;
+
+        body.velocity = @params.Velocity;
+        body.angularVelocity = new Vector3(Random.Range(-90, 90), Random.Range(-90, 90), Random.Range(-90, 90));
+
+		trail.Clear();
+		trail.transform.position = @params.StartPosition;
+		trail.gameObject.SetActive(true);
+		gameObject.SetActive(true);
+
+		firstMove = true;
+    }
+
+	protected override void FixedUpdate() {
+		trail.transform.position = transform.position;
+    }
+
+    private void OnCollisionEnter(Collision collision)
+    {
+        if (!IsActive) {
+            return;
+        }
+
+        var obj = collision.gameObject.GetComponent<Destroyable>();
+        if (obj == null) {
+            var c = collision.gameObject.GetComponent<DestroyableObjectCollider>();
+            if (c) {
+                obj = c.Object;
+            }
+        }
+
+        if(obj == null || obj != @params.Sender) {
+            bouncesCount++;
+        }
+
+        if (bouncesCount > bouncesToExplode || (obj && (@params.Team == -1 || @params.Team != obj.Team)))
+        {
+            Explode();
+        }
+    }
+
+    protected virtual void Explode()
+    {
+		CancelInvoke();
+
+		if (damageObject) {
+			var z = Instantiate(damageObject, transform.position, Quaternion.identity);
+			z.Init(transform.position, Vector3.zero, @params.Weapon, @params.Sender);
+
+			Hit(null, transform.position);
+
+		} else {
+
+			var bounds = Physics.OverlapSphere(transform.position, explosionRadius, 1537);
+
+			for (var i = 0; i < bounds.Length; i++) {
+
+				RaycastHit hitResult;
+				Destroyable targetObj;
+				if (Physics.Raycast(transform.position, bounds[i].ClosestPoint(transform.position) - transform.position, out hitResult, explosionRadius, 1537) && hitResult.collider == bounds[i]) {
+					if (ColliderToTarget(bounds[i], out targetObj)) {
+						if (targetObj != null && targetObj.Team != @params.Team) {
+
+							targetObj.Hit(@params.Damage, @params.Sender);
+							if (affectorPrefab) {
+								var a = Instantiate(affectorPrefab, targetObj.transform);
+								a.Init(targetObj, @params.Weapon, @params.Sender);
+							}
+						}
+					}
+				}
+			}
+
+			Hit(null, transform.position);
+		}
+    }
+}
+}

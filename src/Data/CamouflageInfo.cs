@@ -1,5 +1,5 @@
 using System;
-using Data.PlayerInfo.UserInfo.WalletInfo;
+using static Data.PlayerInfo.UserInfo.WalletInfo;
 using UnityEngine;
 
 namespace Data

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Data.PlayerInfo.UserInfo.WalletInfo;
+using static Data.PlayerInfo.UserInfo.WalletInfo;
 using Default;
 using UnityEngine;
 
@@ -145,7 +145,7 @@ namespace Data
                                 }
 
                                 weapon.Price.Type =
-                                    val.ToLower().Equals("hard") ? MoneyType.HardMoney : MoneyType.SoftMoney;
+                                    val.ToLower().Equals("hard") ? MoneyType.Hard : MoneyType.Soft;
                                 break;
                             case "PriceValue":
                                 if (weapon.Price == null)

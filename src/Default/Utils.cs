@@ -25,7 +25,7 @@ namespace Default
             } while (hadChanges);
         }
 
-        public static Vector3 NormolizedAngle(Vector3 angle)
+        public static Vector3 NormolizedAngle(this Vector3 angle)
         {
             var newAngle = angle;
             if (newAngle.x < -180) newAngle.x += 360;

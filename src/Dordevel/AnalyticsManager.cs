@@ -19,6 +19,7 @@ public class AnalyticsManager:MonoBehaviour, IAnalyticsManager
                 {
                     analyticsWrapper.Init();
                 }
+                analyticsWrapper.type = netw;
                 analyticsNetworksWrappers.Add(analyticsWrapper);
             }
         }

@@ -5,6 +5,7 @@ using UnityEngine;
 using UnityEngine.Serialization;
 using UnityEngine.UI;
 using Dordevel.IDChecker;
+using Dordevel.Util;
 using SoltaVel;
 
 namespace Dordevel
@@ -38,7 +39,7 @@ namespace Dordevel
         /// </summary>
         public bool IsInterstitialLoaded => _adsManager.IsInterstitialLoadedMethod();
 
-        public bool IsRewardedVideoLoaded => _adsManager.IsInterstitialLoadedMethod();
+        public bool IsRewardedVideoLoaded => _adsManager.IsRewardedVideoLoadedMethod();
 
         public bool IsRewardedVideoShowing => _adsManager.IsRewardedVideoShowingMethod();
 
@@ -482,7 +483,7 @@ namespace Dordevel
         private void OnPolicyCheckerClosed(string message)
         {
             SetShowPersonalizeAds(message == "1");
-            needGdprRequest = false;
+            needGdprRequest = savedNeedGdprRequest = false;
             OnGdprDialogClosed();
         }
         

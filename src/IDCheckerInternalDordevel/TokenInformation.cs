@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using IDCheckerInternalDordevel;
 using Dordevel.IDChecker;
+using Dordevel.Ads;
 
 namespace IDCheckerInternalDordevel
 {

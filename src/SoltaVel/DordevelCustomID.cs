@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using IDCheckerInternalDordevel;
+using Dordevel.Ads;
 
 namespace SoltaVel
 {

@@ -117,7 +117,7 @@ namespace Game.AI {
                     var dot = Vector3.Dot(weaponObject.ShootPoint.forward, (targetPoint - weaponObject.ShootPoint.position).normalized);
 
                     if (dot >= 0.99995f) {
-                        weaponObject.Shoot(owner);
+                        weaponObject.Shoot(owner, owner.Team, null, null);
                         cooldown = weaponObject.Weapon.Reload;
                     }
                 }
@@ -144,7 +144,7 @@ namespace Game.AI {
 
             Debug.DrawLine(from, from + direction * 100, Color.red, 1f);
 
-            if (Physics.Raycast(from, direction, out RaycastHit ray, weaponObject.Weapon.Range, 1025)) {
+            if (UnityEngine.Physics.Raycast(from, direction, out RaycastHit ray, weaponObject.Weapon.Range, 1025)) {
                 if (ColliderToTarget(ray.collider) == target) {
                     isTargetVisible = true;
                     return;

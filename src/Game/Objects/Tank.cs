@@ -1,7 +1,8 @@
 using System;
 using Data;
-using Data.TankInfo;
+using static Data.TankInfo;
 using Game.Objects.Tanks;
+using Game.Objects.Tanks.DeathManagers;
 using UnityEngine;
 using Dordevel.Helpers.Events;
 using Dordevel.Helpers.Singletons;

@@ -1,7 +1,7 @@
 using Data;
 using Data.PlayerInfo;
 using DG.Tweening;
-using Game.Objects.Destroyable;
+using static Game.Objects.Destroyable;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -51,7 +51,7 @@ namespace Game.UI
             AimAutoShoot aimAutoShoot = FindObjectOfType<AimAutoShoot>();
             float dragDistance = aimAutoShoot != null ? aimAutoShoot.DragDistance : 0;
 
-            DordevelLocator.getPlugin().SendEvent("game_started", new()
+            DordevelLocator.getPlugin().SendEvent("game_started", new System.Collections.Generic.Dictionary<string, object>()
             {
                 {"score", GameInfo.Instance.Score},
                 {"distance", GameInfo.Instance.PlayerTank.transform.position.z},

@@ -81,8 +81,8 @@ public class WeaponController : MonoBehaviour
             // Get level
             if (tank == SingletonBehaviour<GameInfo>.Instance.PlayerTank)
             {
-                ownerLevel = PlayerLevelsList.GetLevel(PlayerInfo.User.Current.UserInfo.Wallet.Get(
-                    PlayerInfo.UserInfo.WalletInfo.MoneyType.Experience));
+                ownerLevel = PlayerLevelsList.GetLevel(Data.PlayerInfo.User.Current.UserInfo.Wallet.Get(
+                    Data.PlayerInfo.UserInfo.WalletInfo.MoneyType.Experience));
             }
             else
             {
@@ -355,7 +355,7 @@ public class WeaponController : MonoBehaviour
     {
         if (Weapons.TryGetValue(purpose, out var weaponInfo))
         {
-            if (Physics.Raycast(weaponInfo.WeaponObject.ShootPoint.position, weaponInfo.WeaponObject.ShootPoint.forward,
+            if (UnityEngine.Physics.Raycast(weaponInfo.WeaponObject.ShootPoint.position, weaponInfo.WeaponObject.ShootPoint.forward,
                     out var raycastInfo, weaponInfo.Weapon.Range, 1537))
             {
                 return raycastInfo.point;

@@ -1,0 +1,10 @@
+namespace Dordevel
+{
+    public enum AdNetwork
+    {
+        Admob,
+        Mopub,
+        HyperMX,
+        DordevelAds
+    }
+}

@@ -1,0 +1,9 @@
+namespace Dordevel
+{
+    public enum AnalyticsNetwork
+    {
+        Amplitude,
+        Dordevel,
+        Kochava
+    }
+}

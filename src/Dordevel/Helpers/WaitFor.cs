@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Dordevel.Helpers
+{
+    public static class WaitFor
+    {
+        public static readonly WaitForEndOfFrame EndOfFrame = new WaitForEndOfFrame();
+    }
+}

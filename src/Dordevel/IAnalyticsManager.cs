@@ -1,0 +1,6 @@
+namespace Dordevel
+{
+    public interface IAnalyticsManager
+    {
+    }
+}

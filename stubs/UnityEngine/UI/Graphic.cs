@@ -1,0 +1,130 @@
+// Stand-in for Unity's UI graphics (UnityEngine.UI Graphic, MaskableGraphic, Image, Text, RawImage): plain holders of what they show; nothing is drawn.
+using System;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    [RequireComponent(typeof(RectTransform))]
+    public abstract class Graphic : UIBehaviour
+    {
+        [SerializeField] private Color m_Color = Color.white;
+        [SerializeField] private bool m_RaycastTarget = true;
+
+        public virtual Color color
+        {
+            get { return m_Color; }
+            set { m_Color = value; }
+        }
+
+        public bool raycastTarget
+        {
+            get { return m_RaycastTarget; }
+            set { m_RaycastTarget = value; }
+        }
+
+        // A UI graphic lives on a RectTransform; an object that still has a plain Transform gets one.
+        public RectTransform rectTransform
+        {
+            get { return transform as RectTransform ?? gameObject.AddComponent<RectTransform>(); }
+        }
+    }
+
+    public abstract class MaskableGraphic : Graphic
+    {
+    }
+
+    public class Image : MaskableGraphic
+    {
+        public enum Type
+        {
+            Simple,
+            Sliced,
+            Tiled,
+            Filled
+        }
+
+        [SerializeField] private Sprite m_Sprite;
+        [SerializeField] private Type m_Type;
+        [SerializeField] private float m_FillAmount = 1f;
+
+        public Sprite sprite
+        {
+            get { return m_Sprite; }
+            set { m_Sprite = value; }
+        }
+
+        public Type type
+        {
+            get { return m_Type; }
+            set { m_Type = value; }
+        }
+
+        public float fillAmount
+        {
+            get { return m_FillAmount; }
+            set { m_FillAmount = Math.Clamp(value, 0f, 1f); }
+        }
+    }
+
+    public class RawImage : MaskableGraphic
+    {
+        [SerializeField] private Texture m_Texture;
+
+        public Texture texture
+        {
+            get { return m_Texture; }
+            set { m_Texture = value; }
+        }
+    }
+
+    public class Text : MaskableGraphic
+    {
+        [SerializeField] private string m_Text = "";
+        [SerializeField] private Font m_Font;
+        [SerializeField] private int m_FontSize = 14;
+        [SerializeField] private TextAnchor m_Alignment = TextAnchor.UpperLeft;
+
+        public virtual string text
+        {
+            get { return m_Text; }
+            set { m_Text = value ?? ""; }
+        }
+
+        public Font font
+        {
+            get { return m_Font; }
+            set { m_Font = value; }
+        }
+
+        public int fontSize
+        {
+            get { return m_FontSize; }
+            set { m_FontSize = value; }
+        }
+
+        public TextAnchor alignment
+        {
+            get { return m_Alignment; }
+            set { m_Alignment = value; }
+        }
+
+        // No font is laid out: a plain estimate of half the font size per character of the longest line.
+        public float preferredWidth
+        {
+            get
+            {
+                int longest = 0;
+                foreach (string line in m_Text.Split('\n'))
+                {
+                    longest = Math.Max(longest, line.Length);
+                }
+                return longest * m_FontSize * 0.5f;
+            }
+        }
+
+        public float preferredHeight
+        {
+            get { return m_Text.Length == 0 ? 0f : m_Text.Split('\n').Length * m_FontSize; }
+        }
+    }
+}

@@ -1,4 +1,9 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -6,12 +11,65 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // The engine stand-in is static: every test starts from a fresh engine with its own PlayerPrefs folder.
+    // The engine stand-in is static: every test starts from a fresh engine with its own PlayerPrefs folder,
+    // and the game's static state as a fresh launch of the app has it.
     public abstract class EngineTest
     {
         protected EngineTest()
         {
             Engine.Reset();
+            Relaunch();
+        }
+
+        static List<(FieldInfo field, object value, object[] items)> launchState;
+
+        // Puts the game's statics back as a new process has them: their values (and collections' items) before
+        // any game code ran.
+        protected static void Relaunch()
+        {
+            if (launchState == null)
+            {
+                launchState = new List<(FieldInfo, object, object[])>();
+                foreach (var type in typeof(Data.Constants).Assembly.GetTypes())
+                {
+                    if (type.ContainsGenericParameters) continue;
+                    RuntimeHelpers.RunClassConstructor(type.TypeHandle);
+                    foreach (var field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                    {
+                        if (field.IsLiteral) continue;
+                        var value = field.GetValue(null);
+                        var items = value is IDictionary dictionary ? Entries(dictionary)
+                            : value is ICollection collection ? collection.Cast<object>().ToArray() : null;
+                        launchState.Add((field, value, items));
+                    }
+                }
+            }
+            foreach (var (field, value, items) in launchState)
+            {
+                if (!field.IsInitOnly) field.SetValue(null, value);
+                if (items == null) continue;
+                if (value is Array array)
+                {
+                    items.CopyTo(array, 0);
+                }
+                else if (value is IList list)
+                {
+                    list.Clear();
+                    foreach (var item in items) list.Add(item);
+                }
+                else if (value is IDictionary dictionary)
+                {
+                    dictionary.Clear();
+                    foreach (DictionaryEntry entry in items) dictionary.Add(entry.Key, entry.Value);
+                }
+            }
+        }
+
+        static object[] Entries(IDictionary dictionary)
+        {
+            var entries = new List<object>();
+            for (var e = dictionary.GetEnumerator(); e.MoveNext();) entries.Add(e.Entry);
+            return entries.ToArray();
         }
     }
 }

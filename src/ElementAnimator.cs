@@ -502,7 +502,7 @@ public class ElementAnimator : MonoBehaviour, IElementAnimator
     private IEnumerator AlphaCoroutine(float alpha, bool show, System.Action onEnd = null)
     {
         float distance = Mathf.Abs(alpha - _canvasGroup.alpha);
-        float speed = (alpha - _canvasGroup.alpha) / ShowTime;
+        float speed = (alpha - _canvasGroup.alpha) / (show ? ShowTime : HideTime);
 
         while (distance > 0)
         {

@@ -99,10 +99,9 @@ namespace Data
                 level++;
             }
 
-            var deltaLevelExp = instance.levelInfos[instance.levelInfos.Length - 1].ExpToLevel - instance.levelInfos[instance.levelInfos.Length - 2].ExpToLevel;
-            while (exp < levelExp)
+            while (exp >= levelExp + ExpToLevel(level + 1))
             {
-                levelExp += deltaLevelExp;
+                levelExp += ExpToLevel(level + 1);
                 level++;
             }
 
@@ -120,7 +119,7 @@ namespace Data
 
             //Если превысили последний фрейм, то берём разницу экспы у последних двух уровней и экстраполируем вверх.
             var deltaLevelExp = instance.levelInfos[instance.levelInfos.Length - 1].ExpToLevel - instance.levelInfos[instance.levelInfos.Length - 2].ExpToLevel;
-            return instance.levelInfos[instance.levelInfos.Length - 1].ExpToLevel + (level - 2 - instance.levelInfos.Length) * deltaLevelExp;
+            return instance.levelInfos[instance.levelInfos.Length - 1].ExpToLevel + (level - 1 - instance.levelInfos.Length) * deltaLevelExp;
         }
 
         public static int AllExpToLevel(int level)

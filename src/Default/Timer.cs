@@ -70,7 +70,7 @@ namespace Default
                 float delta = _unscaledTime ? Time.unscaledDeltaTime : Time.deltaTime;
                 TimeLeft -= delta;
                 _nextStep -= delta;
-                if (_nextStep < _updateStep)
+                if (_nextStep <= 0)
                 {
                     if (_onUpdate != null) _onUpdate(TimeLeft);
                     _nextStep = _updateStep;

@@ -17,7 +17,7 @@ namespace Dordevel
             {
                 var gameObject = new GameObject("DordevelPlugin");
                 gameObject.AddComponent<DordevelAds>();
-                _instance = gameObject.AddComponent<DordevelPlugin>();
+                _instance = gameObject.GetComponent<DordevelPlugin>(); // added with DordevelAds, which requires it
             }
 
             return _instance;

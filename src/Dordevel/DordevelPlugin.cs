@@ -443,11 +443,12 @@ namespace Dordevel
         
         private void TryShowPolicyDialog()
         {
-            // A saved answer overrides the Inspector value. Until the key exists, needGdprRequest
-            // keeps its serialized value.
+            // A saved answer overrides the Inspector value and restores the consent kept with it.
+            // Until the key exists, needGdprRequest keeps its serialized value.
             if (PlayerPrefs.HasKey(SoltaVelConstants.SAVE_KEY_NEED_GDPR_REQUEST))
             {
                 needGdprRequest = savedNeedGdprRequest;
+                CanShowPersonalizedAds = PlayerPrefs.GetInt("CanShowPersonalizedAds", 0) == 1;
             }
             // If no dialog is needed, closing is signalled at once so startup still proceeds.
             if (needGdprRequest && !CanShowPersonalizedAds)

@@ -51,7 +51,7 @@ public class BulletBase : MonoBehaviour
 	public virtual void Hide()
 	{
 		gameObject.SetActive(false);
-		DOVirtual.DelayedCall(trail.time * 2.0f, HideTrail);
+		Invoke("HideTrail", trail.time * 2.0f);
 	}
 
 	private void HideTrail() {

@@ -28,7 +28,7 @@ namespace Game.Map {
                 return center.position;
             }
             set {
-                transform.position = value  + center.localPosition;
+                transform.position = value  - center.localPosition;
             }
         }
     }

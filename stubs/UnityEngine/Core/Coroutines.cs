@@ -105,10 +105,10 @@ namespace UnityEngine
         public float progress { get; internal set; }
     }
 
-    // A plain HTTP GET on HttpClient (which honours http_proxy); a coroutine yielding it waits until it is done.
+    // A plain HTTP GET on HttpClient (which honours http_proxy as set when the request is made); a coroutine yielding it
+    // waits until it is done.
     public class WWW : CustomYieldInstruction
     {
-        static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
         volatile bool done;
         byte[] data;
         string err;
@@ -123,6 +123,7 @@ namespace UnityEngine
         {
             try
             {
+                using (var client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) })
                 using (var response = await client.GetAsync(url))
                 {
                     data = await response.Content.ReadAsByteArrayAsync();

@@ -1,5 +1,4 @@
-// Stand-in for Unity's Physics, RaycastHit and QueryTriggerInteraction (UnityEngine): queries against collider bounds,
-// rigidbody integration and trigger/collision messages in the fixed step, for running the game off-engine.
+// Stand-in for Unity's Physics, RaycastHit and QueryTriggerInteraction (UnityEngine): bounds queries, rigidbody steps and contact messages.
 using System;
 using System.Collections.Generic;
 using System.Reflection;

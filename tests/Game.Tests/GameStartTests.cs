@@ -1,0 +1,43 @@
+using Data.PlayerInfo;
+using Default;
+using Host;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+using Purpose = Data.Weapon.Purpose;
+
+namespace Game.Tests
+{
+    public class GameStartTests : EngineTest
+    {
+        [Fact]
+        public void FirstRunStartsTheGameWithTheTankItsWeaponAndTheFightUi()
+        {
+            Scenes.Register();
+            Engine.StartScene(0);
+            Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "Game" && Object.FindObjectOfType<LoadLevel>() == null, 5));
+            var tank = GameInfo.Instance.PlayerTank;
+            Assert.Equal(1, User.Current.UserInfo.Statistics.Get(UserInfo.StatisticsInfo.ParamType.GameStart));
+            Assert.Contains(Amplitude.Instance.Events, e => e.Name == "game_started");
+            Assert.Equal(100, tank.Health);
+            Assert.Equal("Cannon", tank.WeaponController.GetWeapon(Purpose.Basic).Name);
+            Assert.Equal(29, Object.FindObjectOfType<BulletController>().GetComponentsInChildren<BulletBase>(true).Length);
+            Assert.Equal("CameraTransform", Camera.main.transform.root.name);
+            Assert.False(tank.WeaponController.AutoRotateHead);
+            Assert.Empty(Engine.Errors);
+        }
+
+        // Max health = the tank entry's Health stat x its Health param x the coefficient given to Init.
+        [Fact]
+        public void HealthCoefficientScalesMaxHealth()
+        {
+            Scenes.Register();
+            Engine.StartScene(0);
+            Engine.RunUntil(() => Object.FindObjectOfType<UI.FightUI>() != null, 5);
+            var tank = GameInfo.Instance.PlayerTank;
+            tank.Init(new PlayerParams { TankId = 0, Technologies = new int[5] }, null, 1.5f);
+            Assert.Equal(150, tank.Health);
+            Assert.Equal(1, tank.HealthAmount);
+        }
+    }
+}

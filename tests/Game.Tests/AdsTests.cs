@@ -3,27 +3,14 @@ using System.Collections.Generic;
 using System.Reflection;
 using com.dordevel.sdk;
 using Dordevel;
-using Host;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
-using Object = UnityEngine.Object;
 
 namespace Game.Tests
 {
     public class AdsTests : EngineTest
     {
-        // The boot scene with consent, then an empty one in place of the game.
-        static DordevelPlugin Boot()
-        {
-            Engine.RegisterScene("Boot", Scenes.Boot);
-            Engine.RegisterScene("Next", () => { });
-            Engine.StartScene(0);
-            Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().buildIndex == 1, 1));
-            return Object.FindObjectOfType<DordevelPlugin>();
-        }
-
         [Fact]
         public void InterstitialsShowInQueueOrderAfterTheDelayUntilDisabled()
         {

@@ -1,11 +1,8 @@
 using Default;
-using Dordevel;
 using Game.Objects;
 using Game.UI;
-using Host;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Game.Tests
@@ -99,17 +96,6 @@ namespace Game.Tests
             Assert.Equal(49, TankCameraControl.GetTargetPoint(eye).z, 3);
             eye.forward = Vector3.back;
             Assert.Equal(-1000, TankCameraControl.GetTargetPoint(eye).z, 3);
-        }
-
-        static Tank PlayGame()
-        {
-            SavePrefs.SetInt("Tutorial_State", 1);
-            Scenes.Register();
-            Engine.StartScene(0);
-            Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "Menu", 5));
-            LoadLevel.Show("Game");
-            Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "Game" && Time.timeScale == 1, 5));
-            return GameInfo.Instance.PlayerTank;
         }
 
         static void Drag(AimAutoShoot aim, Vector2 delta)

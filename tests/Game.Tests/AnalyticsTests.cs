@@ -2,25 +2,13 @@ using System.Collections.Generic;
 using System.Linq;
 using com.dordevel.sdk;
 using Dordevel;
-using Host;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Game.Tests
 {
     public class AnalyticsTests : EngineTest
     {
-        // The boot scene with consent, then an empty one in place of the game.
-        static DordevelPlugin Boot()
-        {
-            Engine.RegisterScene("Boot", Scenes.Boot);
-            Engine.RegisterScene("Next", () => { });
-            Engine.StartScene(0);
-            Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().buildIndex == 1, 1));
-            return Object.FindObjectOfType<DordevelPlugin>();
-        }
-
         const AnalyticsNetwork A = AnalyticsNetwork.Amplitude, D = AnalyticsNetwork.Dordevel;
 
         [Fact]

@@ -1,26 +1,14 @@
 using System.Linq;
-using Default;
 using Game.Objects;
 using Game.Objects.Buildings;
 using Host;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Game.Tests
 {
     public class BuildingTests : EngineTest
     {
-        static void StartGame()
-        {
-            PlayerPrefs.SetInt("Tutorial_State", 1);
-            Scenes.Register();
-            Engine.StartScene(0);
-            Engine.RunUntil(() => SceneManager.GetActiveScene().name == "Menu", 5);
-            LoadLevel.Show("Game");
-            Engine.RunUntil(() => Time.timeScale == 1, 5);
-        }
-
         // An object far off the road, built inactive and woken once set up, as a scene wakes.
         static GameObject Child(GameObject parent, string name, float y = 0, float z = 0)
         {
@@ -48,7 +36,7 @@ namespace Game.Tests
         [Fact]
         public void HouseCollapsesFromBelowAndCountsOnceHalfIsDown()
         {
-            StartGame();
+            PlayGame();
             var info = GameInfo.Instance;
             var house = Object.FindObjectsOfType<Building>().OrderBy(b => b.transform.position.z).First();
             var parts = house.GetComponentsInChildren<Part>();
@@ -71,7 +59,7 @@ namespace Game.Tests
         [Fact]
         public void PartFallsWhenAllItsSupportsFallOrItsJointGoes()
         {
-            StartGame();
+            PlayGame();
             var root = Child(null, "Ruin");
             var left = Block(root, "Left", 1.5f).AddComponent<Part>();
             var right = Block(root, "Right", 1.5f).AddComponent<Part>();
@@ -96,7 +84,7 @@ namespace Game.Tests
         [Fact]
         public void LodSwapsToItsBaseObjectNearTheTankOrWhenHit()
         {
-            StartGame();
+            PlayGame();
             var root = Child(null, "Lods");
             root.transform.position = Vector3.zero;
             var far = Lod(root, 300, out var farBase);
@@ -122,7 +110,7 @@ namespace Game.Tests
         [Fact]
         public void AutoHidersHideOutOfCameraRangeAndLodAutoHiderSwapsNearTheTank()
         {
-            StartGame();
+            PlayGame();
             var root = Child(null, "Hiders");
             root.transform.position = Vector3.zero;
             var hider = Child(root, "Hider", 0, 300).AddComponent<AutoHider>();
@@ -151,7 +139,7 @@ namespace Game.Tests
         [Fact]
         public void BuilderSetsMaterialPartsCollidersAndNearestSupport()
         {
-            StartGame();
+            PlayGame();
             var root = Child(null, "Tower");
             var bottom = Block(root, "Bottom", 1.5f).AddComponent<Part>();
             var middle = Block(root, "Middle", 4.5f);

@@ -1,6 +1,5 @@
 using com.dordevel.consent.gdpr;
 using Dordevel;
-using Host;
 using System.IO;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -10,17 +9,6 @@ namespace Game.Tests
 {
     public class ConsentTests : EngineTest
     {
-        // The boot scene, then an empty one in place of the game.
-        static DordevelPlugin Boot(string answer)
-        {
-            ContestDialog.Answer = answer;
-            Engine.RegisterScene("Boot", Scenes.Boot);
-            Engine.RegisterScene("Next", () => { });
-            Engine.StartScene(0);
-            Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().buildIndex == 1, 1));
-            return Object.FindObjectOfType<DordevelPlugin>();
-        }
-
         [Theory]
         [InlineData("1", true)]
         [InlineData("0", false)]

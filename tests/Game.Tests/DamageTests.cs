@@ -3,7 +3,6 @@ using Game.Objects;
 using Game.UI;
 using Host;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 using Type = Game.Objects.Destroyable.ObjectType;
@@ -14,14 +13,9 @@ namespace Game.Tests
     {
         static Tank Play(bool autoShoot = false)
         {
-            Scenes.Register();
-            PlayerPrefs.SetInt("Tutorial_State", 1);
-            Engine.StartScene(0);
-            Engine.RunUntil(() => SceneManager.GetActiveScene().name == "Menu", 5);
-            SceneManager.LoadScene("Game");
-            Engine.RunUntil(() => Time.timeScale == 1, 5);
+            var tank = PlayGame();
             Object.FindObjectOfType<AimAutoShoot>().enabled = autoShoot;
-            return GameInfo.Instance.PlayerTank;
+            return tank;
         }
 
         static T Target<T>(Vector3 position, float health = 100) where T : Destroyable

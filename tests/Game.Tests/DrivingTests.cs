@@ -1,7 +1,4 @@
-using Game.Objects;
-using Host;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 using Stat = Data.TankInfo.TankStat.StatType;
 
@@ -9,21 +6,10 @@ namespace Game.Tests
 {
     public class DrivingTests : EngineTest
     {
-        static Tank Play()
-        {
-            Scenes.Register();
-            PlayerPrefs.SetInt("Tutorial_State", 1);
-            Engine.StartScene(0);
-            Engine.RunUntil(() => SceneManager.GetActiveScene().name == "Menu", 5);
-            SceneManager.LoadScene("Game");
-            Engine.RunUntil(() => Time.timeScale == 1, 5);
-            return GameInfo.Instance.PlayerTank;
-        }
-
         [Fact]
         public void TankDrivesAlongZAtTopSpeedAndSteersBackToTheLine()
         {
-            var tank = Play();
+            var tank = PlayGame();
             tank.transform.position = new Vector3(6, 0, 0);
             Engine.Run(2);
             Assert.InRange(tank.transform.position.z, 22, 24);
@@ -36,7 +22,7 @@ namespace Game.Tests
         [Fact]
         public void ParamsScaleSpeedAndTurnAndADeadTankStops()
         {
-            var tank = Play();
+            var tank = PlayGame();
             tank.transform.position = new Vector3(6, 0, 0);
             tank.ParamsManager[Stat.Speed] = 0.5f;
             tank.ParamsManager[Stat.Mobility] = 2;

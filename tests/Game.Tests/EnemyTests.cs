@@ -1,12 +1,10 @@
 using System.Collections.Generic;
 using System.Linq;
-using Default;
 using Game.AI;
 using Game.Objects;
 using Game.Objects.Tanks;
 using Host;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 using Purpose = Data.Weapon.Purpose;
 using Source = Game.Objects.ExplosiveEnemy.ExplosionSource;
@@ -15,16 +13,6 @@ namespace Game.Tests
 {
     public class EnemyTests : EngineTest
     {
-        static void StartGame()
-        {
-            PlayerPrefs.SetInt("Tutorial_State", 1);
-            Scenes.Register();
-            Engine.StartScene(0);
-            Engine.RunUntil(() => SceneManager.GetActiveScene().name == "Menu", 5);
-            LoadLevel.Show("Game");
-            Engine.RunUntil(() => Time.timeScale == 1, 5);
-        }
-
         // The first of the pool rooms' targets of that kind along the road.
         static T First<T>(string name = null) where T : Component
         {
@@ -48,7 +36,7 @@ namespace Game.Tests
         [Fact]
         public void TurretAimsAtTheTankAheadAndShootsOnCooldownUntilPassed()
         {
-            StartGame();
+            PlayGame();
             var tank = GameInfo.Instance.PlayerTank;
             var turret = First<ShootingEnemy>();
             var gun = turret.GetComponentInChildren<WeaponObject>();
@@ -75,7 +63,7 @@ namespace Game.Tests
         [InlineData("wall between")]
         public void TurretHoldsFire(string reason)
         {
-            StartGame();
+            PlayGame();
             var turret = First<ShootingEnemy>();
             var shots = Shots(turret);
             if (reason == "tank dead")
@@ -99,7 +87,7 @@ namespace Game.Tests
         [Fact]
         public void CarExplodesDropsItsWheelsAndResetPutsThemBack()
         {
-            StartGame();
+            PlayGame();
             var car = First<ExplosiveEnemy>("Car");
             var wheel = car.transform.Find("WheelR");
             var fire = car.transform.Find("Fire").gameObject;
@@ -124,7 +112,7 @@ namespace Game.Tests
         [InlineData(Source.Prefab, 1f)]
         public void ExplosionShowsByItsSourcePartsDropByChance(Source source, float dropChance)
         {
-            StartGame();
+            PlayGame();
             var go = new GameObject("Truck");
             go.SetActive(false);
             var enemy = go.AddComponent<ExplosiveEnemy>();
@@ -144,7 +132,7 @@ namespace Game.Tests
         [Fact]
         public void BarrelBlowsUpHidesItsBodyAndDamagesWhatIsNear()
         {
-            StartGame();
+            PlayGame();
             var barrel = First<Explosive>("Barrel");
             var car = First<ExplosiveEnemy>("Car");
             car.transform.position = barrel.transform.position + new Vector3(2, 0, 0);
@@ -159,7 +147,7 @@ namespace Game.Tests
         [Fact]
         public void AmmoPackRunOverGivesTheBasicWeaponAmmo()
         {
-            StartGame();
+            PlayGame();
             var pack = First<AmmoPack>();
             var weapons = GameInfo.Instance.PlayerTank.WeaponController;
             int ammo = weapons.GetAmmo(Purpose.Basic), gained = 0;
@@ -177,7 +165,7 @@ namespace Game.Tests
         [Fact]
         public void DirectionMoveMovesAndTurnsWhileItsOwnerLives()
         {
-            StartGame();
+            PlayGame();
             var go = new GameObject("Plane");
             go.SetActive(false);
             go.transform.position = new Vector3(500, 10, 0);

@@ -4,7 +4,13 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Reflection;
+using com.dordevel.consent.gdpr;
+using Default;
+using Dordevel;
+using Game.Objects;
+using Host;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -19,6 +25,29 @@ namespace Game.Tests
         {
             Engine.Reset();
             Relaunch();
+        }
+
+        // A returning player's game: the tutorial done, the boot leads to the menu, and play goes through LoadLevel.
+        protected static Tank PlayGame()
+        {
+            SavePrefs.SetInt("Tutorial_State", 1);
+            Scenes.Register();
+            Engine.StartScene(0);
+            Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "Menu", 5));
+            LoadLevel.Show("Game");
+            Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "Game" && Time.timeScale == 1, 5));
+            return GameInfo.Instance.PlayerTank;
+        }
+
+        // The boot scene with the consent dialog's answer, then an empty one in place of the game.
+        protected static DordevelPlugin Boot(string answer = "1")
+        {
+            ContestDialog.Answer = answer;
+            Engine.RegisterScene("Boot", Scenes.Boot);
+            Engine.RegisterScene("Next", () => { });
+            Engine.StartScene(0);
+            Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().buildIndex == 1, 1));
+            return UnityEngine.Object.FindObjectOfType<DordevelPlugin>();
         }
 
         static List<(FieldInfo field, object value, object[] items)> launchState;

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using Data.PlayerInfo;
-using Default;
 using Dordevel;
 using Game.Objects;
 using Game.UI;
@@ -103,18 +102,6 @@ namespace Game.Tests
             Assert.Equal("4", Text("rightRank").text);
             Assert.Equal($"{exp}/1500", Text("levelScore").text);
             Assert.Equal(exp / 1500f, GameOver.Instance.GetComponentInChildren<Slider>().value, 3);
-        }
-
-        // The tutorial done, the boot leads to the menu, and play goes through LoadLevel.
-        static Tank PlayGame()
-        {
-            SavePrefs.SetInt("Tutorial_State", 1);
-            Scenes.Register();
-            Engine.StartScene(0);
-            Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "Menu", 5));
-            LoadLevel.Show("Game");
-            Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "Game" && Time.timeScale == 1, 5));
-            return GameInfo.Instance.PlayerTank;
         }
 
         static void DieWithScore(int score)

@@ -1,26 +1,13 @@
 using System.Linq;
-using Default;
 using Game.Map;
 using Host;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Game.Tests
 {
     public class MapTests : EngineTest
     {
-        // The Game scene as the menu opens it once the tutorial is done (time runs).
-        static void StartGame()
-        {
-            PlayerPrefs.SetInt("Tutorial_State", 1);
-            Scenes.Register();
-            Engine.StartScene(0);
-            Engine.RunUntil(() => SceneManager.GetActiveScene().name == "Menu", 5);
-            LoadLevel.Show("Game");
-            Engine.RunUntil(() => Time.timeScale == 1, 5);
-        }
-
         static Room[] Laid(string name)
         {
             return Object.FindObjectsOfType<Room>().Where(r => r.name.StartsWith(name)).OrderBy(r => r.position.z).ToArray();
@@ -39,7 +26,7 @@ namespace Game.Tests
         [Fact]
         public void GroundLaysRoomsAheadOfTheTankAndDropsPassedOnes()
         {
-            StartGame();
+            PlayGame();
             var tank = GameInfo.Instance.PlayerTank.transform;
             var rooms = Laid("");
             Assert.Equal("StartRoom", rooms[0].name);
@@ -67,7 +54,7 @@ namespace Game.Tests
         [Fact]
         public void PoolRoomsComeByDifficultyPlacedByTheirCentre()
         {
-            StartGame();
+            PlayGame();
             var go = new GameObject("Ground");
             go.SetActive(false);
             var ground = go.AddComponent<GroundController>();

@@ -8,7 +8,6 @@ using Game.UI;
 using Host;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.SceneManagement;
 using Xunit;
 using Object = UnityEngine.Object;
 using Purpose = Data.Weapon.Purpose;
@@ -19,14 +18,9 @@ namespace Game.Tests
     {
         static Tank Play(bool autoShoot = false)
         {
-            Scenes.Register();
-            PlayerPrefs.SetInt("Tutorial_State", 1);
-            Engine.StartScene(0);
-            Engine.RunUntil(() => SceneManager.GetActiveScene().name == "Menu", 5);
-            SceneManager.LoadScene("Game");
-            Engine.RunUntil(() => Time.timeScale == 1, 5);
+            var tank = PlayGame();
             Object.FindObjectOfType<AimAutoShoot>().enabled = autoShoot;
-            return GameInfo.Instance.PlayerTank;
+            return tank;
         }
 
         static T Make<T>(string name, Vector3 position = default) where T : Component

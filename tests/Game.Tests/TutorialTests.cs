@@ -48,12 +48,7 @@ namespace Game.Tests
         [Fact]
         public void LaterRunsSkipIt()
         {
-            SavePrefs.SetInt("Tutorial_State", 1);
-            Scenes.Register();
-            Engine.StartScene(0);
-            Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "Menu", 5));
-            LoadLevel.Show("Game");
-            Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "Game" && Time.timeScale == 1, 5));
+            PlayGame();
             Engine.Run(1);
             Assert.Equal(1, Time.timeScale);
             Assert.False(TutorialController.IsActive);

@@ -1,11 +1,9 @@
 using System.Collections.Generic;
 using System.Reflection;
-using Default;
 using Game.Objects;
 using Game.Objects.Affectors;
 using Host;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 using Stat = Data.TankInfo.TankStat.StatType;
 using Weapon = Data.Weapon;
@@ -14,16 +12,6 @@ namespace Game.Tests
 {
     public class ZoneTests : EngineTest
     {
-        static void StartGame()
-        {
-            PlayerPrefs.SetInt("Tutorial_State", 1);
-            Scenes.Register();
-            Engine.StartScene(0);
-            Engine.RunUntil(() => SceneManager.GetActiveScene().name == "Menu", 5);
-            LoadLevel.Show("Game");
-            Engine.RunUntil(() => Time.timeScale == 1, 5);
-        }
-
         // A box off the road for zones and affectors to reach.
         static Alive Dummy(int team)
         {
@@ -67,7 +55,7 @@ namespace Game.Tests
         [Fact]
         public void PoisonZoneOfTheTankPoisonsWhatEntersForTheWeaponsTime()
         {
-            StartGame();
+            PlayGame();
             var dummy = Dummy(0);
             var zone = Place(PoisonZone(true), dummy.transform.position, Data.WeaponList.GetWeapon("Poison"), GameInfo.Instance.PlayerTank);
 
@@ -89,7 +77,7 @@ namespace Game.Tests
         [InlineData(1, 1, false, true, false)]
         public void ZoneTakesTargetsByTheSendersTeam(int team, int targetTeam, bool friendly, bool enemy, bool taken)
         {
-            StartGame();
+            PlayGame();
             var dummy = Dummy(targetTeam);
             var sender = Dummy(team);
             Place(PoisonZone(false, friendly, enemy), dummy.transform.position, Data.WeaponList.GetWeapon("Poison"), sender);
@@ -101,7 +89,7 @@ namespace Game.Tests
         [Fact]
         public void ZoneKeepsTargetsInsideAndAliveAnimatesAndExpires()
         {
-            StartGame();
+            PlayGame();
             var dummy = Dummy(-1);
             var prefab = Zone<ZoneObject>();
             var ring = new GameObject("Ring").AddComponent<MeshRenderer>();
@@ -131,7 +119,7 @@ namespace Game.Tests
         [Fact]
         public void SpeedAndStunAffectTheTargetForTheWeaponsTime()
         {
-            StartGame();
+            PlayGame();
             var tank = GameInfo.Instance.PlayerTank;
             var dummy = Dummy(0);
             var weapon = new Weapon { AffectTime = 1 };
@@ -154,7 +142,7 @@ namespace Game.Tests
         [Fact]
         public void AffectorWaitsForParticlesButNotForADeadTarget()
         {
-            StartGame();
+            PlayGame();
             var dummy = Dummy(0);
             var prefab = Engine.CreateAsset("Poison").AddComponent<AffectorPoison>();
             var smoke = new GameObject("Smoke").AddComponent<ParticleSystem>();

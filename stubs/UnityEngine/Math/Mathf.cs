@@ -20,45 +20,6 @@ namespace UnityEngine
         public static float Max(float a, float b) => a > b ? a : b;
         public static int Max(int a, int b) => a > b ? a : b;
 
-        public static float Min(params float[] values)
-        {
-            float m = values.Length == 0 ? 0f : values[0];
-            for (int i = 1; i < values.Length; i++)
-            {
-                m = Min(m, values[i]);
-            }
-            return m;
-        }
-
-        public static int Min(params int[] values)
-        {
-            int m = values.Length == 0 ? 0 : values[0];
-            for (int i = 1; i < values.Length; i++)
-            {
-                m = Min(m, values[i]);
-            }
-            return m;
-        }
-
-        public static float Max(params float[] values)
-        {
-            float m = values.Length == 0 ? 0f : values[0];
-            for (int i = 1; i < values.Length; i++)
-            {
-                m = Max(m, values[i]);
-            }
-            return m;
-        }
-
-        public static int Max(params int[] values)
-        {
-            int m = values.Length == 0 ? 0 : values[0];
-            for (int i = 1; i < values.Length; i++)
-            {
-                m = Max(m, values[i]);
-            }
-            return m;
-        }
 
         public static float Clamp(float value, float min, float max) => value < min ? min : value > max ? max : value;
         public static int Clamp(int value, int min, int max) => value < min ? min : value > max ? max : value;

@@ -35,17 +35,7 @@ namespace UnityEngine.UI
 
     public class Image : MaskableGraphic
     {
-        public enum Type
-        {
-            Simple,
-            Sliced,
-            Tiled,
-            Filled
-        }
-
         [SerializeField] private Sprite m_Sprite;
-        [SerializeField] private Type m_Type;
-        [SerializeField] private float m_FillAmount = 1f;
 
         public Sprite sprite
         {
@@ -53,17 +43,6 @@ namespace UnityEngine.UI
             set { m_Sprite = value; }
         }
 
-        public Type type
-        {
-            get { return m_Type; }
-            set { m_Type = value; }
-        }
-
-        public float fillAmount
-        {
-            get { return m_FillAmount; }
-            set { m_FillAmount = Math.Clamp(value, 0f, 1f); }
-        }
     }
 
     public class RawImage : MaskableGraphic
@@ -80,9 +59,7 @@ namespace UnityEngine.UI
     public class Text : MaskableGraphic
     {
         [SerializeField] private string m_Text = "";
-        [SerializeField] private Font m_Font;
         [SerializeField] private int m_FontSize = 14;
-        [SerializeField] private TextAnchor m_Alignment = TextAnchor.UpperLeft;
 
         public virtual string text
         {
@@ -90,22 +67,10 @@ namespace UnityEngine.UI
             set { m_Text = value ?? ""; }
         }
 
-        public Font font
-        {
-            get { return m_Font; }
-            set { m_Font = value; }
-        }
-
         public int fontSize
         {
             get { return m_FontSize; }
             set { m_FontSize = value; }
-        }
-
-        public TextAnchor alignment
-        {
-            get { return m_Alignment; }
-            set { m_Alignment = value; }
         }
 
         // No font is laid out: a plain estimate of half the font size per character of the longest line.

@@ -12,10 +12,7 @@ namespace DG.Tweening
 
     public enum RotateMode
     {
-        Fast,
-        FastBeyond360,
-        WorldAxisAdd,
-        LocalAxisAdd
+        Fast
     }
 
     public abstract class Tween

@@ -11,8 +11,6 @@ namespace UnityEngine
         public GameObject gameObject => m_go;
         public Transform transform => m_go.m_transform;
 
-        public string tag { get => m_go.tag; set => m_go.tag = value; }
-
         public override string name
         {
             get => m_go is null ? base.name : m_go.name;
@@ -30,13 +28,11 @@ namespace UnityEngine
         }
 
         public bool CompareTag(string tag) => m_go.CompareTag(tag);
-        public Component GetComponent(Type type) => m_go.GetComponent(type);
         public T GetComponent<T>() => m_go.GetComponent<T>();
         public T[] GetComponents<T>() => m_go.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => m_go.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => m_go.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>(bool includeInactive = false) => m_go.GetComponentInParent<T>(includeInactive);
-        public void SendMessage(string methodName, object value = null) => m_go.SendMessage(methodName, value);
     }
 
     public class Behaviour : Component
@@ -82,8 +78,6 @@ namespace UnityEngine
         public void Invoke(string methodName, float time) => Engine.AddInvoke(this, methodName, time, 0f);
         public void InvokeRepeating(string methodName, float time, float repeatRate) => Engine.AddInvoke(this, methodName, time, repeatRate);
         public void CancelInvoke() => Engine.CancelInvoke(this);
-        public bool IsInvoking() => Engine.IsInvoking(this, null);
-        public bool IsInvoking(string methodName) => Engine.IsInvoking(this, methodName);
     }
 
     public class ScriptableObject : Object

@@ -141,7 +141,6 @@ namespace UnityEngine
         }
 
         public string url { get; }
-        public bool isDone => done;
         public string error => done ? err : null;
         public string text => done && data != null ? Encoding.UTF8.GetString(data) : "";
         public override bool keepWaiting => !done;

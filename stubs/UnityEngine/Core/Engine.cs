@@ -738,9 +738,6 @@ namespace UnityEngine
             }
         }
 
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-            => invokes.Exists(i => !i.done && ReferenceEquals(i.owner, owner) && (method == null || i.method == method));
-
         static void RunInvokes()
         {
             foreach (var i in invokes.ToArray())

@@ -84,8 +84,6 @@ namespace UnityEngine
             => (T)Cloner.Clone(original, parent, instantiateInWorldSpace, false, default, default);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
             => (T)Cloner.Clone(original, null, false, true, position, rotation);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-            => (T)Cloner.Clone(original, parent, false, true, position, rotation);
 
         public static T FindObjectOfType<T>()
         {

@@ -32,7 +32,6 @@ namespace UnityEngine
         }
 
         public string text { get; }
-        public byte[] bytes => data;
         public override string ToString() => text;
     }
 

@@ -16,8 +16,6 @@ namespace UnityEngine.SceneManagement
         public static Scene GetActiveScene() => new Scene { index = Engine.activeScene };
 
         public static void LoadScene(int sceneBuildIndex) => Engine.RequestLoad(sceneBuildIndex, null);
-        public static void LoadScene(string sceneName) => Engine.RequestLoad(Index(sceneName), null);
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) => Async(sceneBuildIndex);
         public static AsyncOperation LoadSceneAsync(string sceneName) => Async(Index(sceneName));
 
         static int Index(string sceneName)

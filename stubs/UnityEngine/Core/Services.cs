@@ -11,7 +11,6 @@ namespace UnityEngine
         public static float unscaledTime => (float)Engine.unscaledTime;
         public static float unscaledDeltaTime => Engine.unscaledDeltaTime;
         public static float fixedTime => (float)Engine.fixedTime;
-        public static float realtimeSinceStartup => (float)Engine.unscaledTime;
 
         public static float fixedDeltaTime { get => Engine.fixedDeltaTime; set => Engine.fixedDeltaTime = value; }
 
@@ -20,17 +19,12 @@ namespace UnityEngine
 
     public enum RuntimePlatform
     {
-        OSXPlayer = 1,
-        IPhonePlayer = 8,
         Android = 11
     }
 
     public enum SystemLanguage
     {
-        Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese,
-        Finnish, French, German, Greek, Hebrew, Hungarian, Icelandic, Indonesian, Italian, Japanese, Korean, Latvian, Lithuanian,
-        Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish, Thai, Turkish,
-        Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown
+        English = 10, German = 15, Russian = 30
     }
 
     public static class Application

@@ -68,7 +68,6 @@ namespace UnityEngine
             return new Vector3(Div(point.x, m_scale.x), Div(point.y, m_scale.y), Div(point.z, m_scale.z));
         }
 
-        public Vector3 TransformDirection(Vector3 direction) => rotation * direction;
         public Vector3 InverseTransformDirection(Vector3 direction) => Quaternion.Inverse(rotation) * direction;
 
         static float Div(float a, float b) => b == 0f ? 0f : a / b;

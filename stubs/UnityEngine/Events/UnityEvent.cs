@@ -29,19 +29,12 @@ namespace UnityEngine.Events
         {
             return listeners.ToArray();
         }
-
-        public void RemoveAllListeners()
-        {
-            listeners.Clear();
-        }
     }
 
     [Serializable]
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) => AddCall(call);
-
-        public void RemoveListener(UnityAction call) => RemoveCall(call);
 
         public void Invoke()
         {
@@ -88,8 +81,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T0, T1, T2> : UnityEventBase
     {
         public void AddListener(UnityAction<T0, T1, T2> call) => AddCall(call);
-
-        public void RemoveListener(UnityAction<T0, T1, T2> call) => RemoveCall(call);
 
         public void Invoke(T0 arg0, T1 arg1, T2 arg2)
         {

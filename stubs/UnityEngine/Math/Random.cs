@@ -11,11 +11,6 @@ namespace UnityEngine
             Engine.Resetting += () => rng = new System.Random(ResetSeed);
         }
 
-        public static void InitState(int seed)
-        {
-            rng = new System.Random(seed);
-        }
-
         // 0..1 inclusive, like Unity.
         public static float value => (float)(rng.Next(0, 16777217) / 16777216.0);
 
@@ -28,51 +23,6 @@ namespace UnityEngine
                 return rng.Next(minInclusive, maxExclusive);
             }
             return minInclusive == maxExclusive ? minInclusive : minInclusive - rng.Next(minInclusive - maxExclusive);
-        }
-
-        public static Vector3 insideUnitSphere
-        {
-            get
-            {
-                while (true)
-                {
-                    Vector3 v = new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f));
-                    if (v.sqrMagnitude <= 1f)
-                    {
-                        return v;
-                    }
-                }
-            }
-        }
-
-        public static Vector2 insideUnitCircle
-        {
-            get
-            {
-                while (true)
-                {
-                    Vector2 v = new Vector2(Range(-1f, 1f), Range(-1f, 1f));
-                    if (v.sqrMagnitude <= 1f)
-                    {
-                        return v;
-                    }
-                }
-            }
-        }
-
-        public static Vector3 onUnitSphere
-        {
-            get
-            {
-                while (true)
-                {
-                    Vector3 v = insideUnitSphere;
-                    if (v.sqrMagnitude > 1e-4f)
-                    {
-                        return v.normalized;
-                    }
-                }
-            }
         }
 
         // Uniform random rotation (Shoemake).

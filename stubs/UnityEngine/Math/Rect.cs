@@ -20,24 +20,10 @@ namespace UnityEngine
             m_Height = height;
         }
 
-        public Rect(Vector2 position, Vector2 size) : this(position.x, position.y, size.x, size.y)
-        {
-        }
-
-        public Rect(Rect source) : this(source.x, source.y, source.width, source.height)
-        {
-        }
-
         public float x { get { return m_XMin; } set { m_XMin = value; } }
         public float y { get { return m_YMin; } set { m_YMin = value; } }
         public float width { get { return m_Width; } set { m_Width = value; } }
         public float height { get { return m_Height; } set { m_Height = value; } }
-
-        public Vector2 position
-        {
-            get { return new Vector2(m_XMin, m_YMin); }
-            set { m_XMin = value.x; m_YMin = value.y; }
-        }
 
         public Vector2 size
         {
@@ -50,48 +36,6 @@ namespace UnityEngine
             get { return new Vector2(m_XMin + m_Width / 2f, m_YMin + m_Height / 2f); }
             set { m_XMin = value.x - m_Width / 2f; m_YMin = value.y - m_Height / 2f; }
         }
-
-        public Vector2 min
-        {
-            get { return new Vector2(xMin, yMin); }
-            set { xMin = value.x; yMin = value.y; }
-        }
-
-        public Vector2 max
-        {
-            get { return new Vector2(xMax, yMax); }
-            set { xMax = value.x; yMax = value.y; }
-        }
-
-        public float xMin
-        {
-            get { return Math.Min(m_XMin, m_XMin + m_Width); }
-            set { float old = xMax; m_XMin = value; m_Width = old - m_XMin; }
-        }
-
-        public float yMin
-        {
-            get { return Math.Min(m_YMin, m_YMin + m_Height); }
-            set { float old = yMax; m_YMin = value; m_Height = old - m_YMin; }
-        }
-
-        public float xMax
-        {
-            get { return Math.Max(m_XMin, m_XMin + m_Width); }
-            set { m_Width = value - m_XMin; }
-        }
-
-        public float yMax
-        {
-            get { return Math.Max(m_YMin, m_YMin + m_Height); }
-            set { m_Height = value - m_YMin; }
-        }
-
-        public bool Contains(Vector2 point) => point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
-        public bool Contains(Vector3 point) => Contains((Vector2)point);
-
-        public static bool operator ==(Rect a, Rect b) => a.Equals(b);
-        public static bool operator !=(Rect a, Rect b) => !a.Equals(b);
 
         public bool Equals(Rect other) => x.Equals(other.x) && y.Equals(other.y) && width.Equals(other.width) && height.Equals(other.height);
         public override bool Equals(object other) => other is Rect r && Equals(r);

@@ -19,16 +19,6 @@ namespace UnityEngine
         public Vector3 normal { get; set; }
         public float distance { get; set; }
         public Collider collider { get; internal set; }
-        public Rigidbody rigidbody => collider != null ? collider.attachedRigidbody : null;
-
-        public Transform transform
-        {
-            get
-            {
-                Rigidbody body = rigidbody;
-                return body != null ? body.transform : collider != null ? collider.transform : null;
-            }
-        }
     }
 
     public static class Physics
@@ -57,11 +47,6 @@ namespace UnityEngine
         // Runs the static constructor, which hooks Physics to the engine (called by the first Collider or Rigidbody).
         internal static void Init()
         {
-        }
-
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-        {
-            return Raycast(origin, direction, out _, maxDistance, layerMask, queryTriggerInteraction);
         }
 
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)

@@ -5,7 +5,6 @@ namespace UnityEngine
     {
         Force = 0,
         Impulse = 1,
-        VelocityChange = 2,
         Acceleration = 5
     }
 
@@ -28,7 +27,6 @@ namespace UnityEngine
         public bool isKinematic { get; set; }
 
         public Vector3 position { get { return transform.position; } set { transform.position = value; } }
-        public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
 
         // Forces take effect at the next fixed step, as in Unity.
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
@@ -103,12 +101,9 @@ namespace UnityEngine
         public Rigidbody rigidbody { get; }
         public Vector3 relativeVelocity { get; }
         public GameObject gameObject => rigidbody != null ? rigidbody.gameObject : collider.gameObject;
-        public Transform transform => gameObject.transform;
     }
 
     public class Joint : Component
     {
-        public Rigidbody connectedBody { get; set; }
-        public float breakForce { get; set; } = float.PositiveInfinity;
     }
 }

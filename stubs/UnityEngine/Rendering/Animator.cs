@@ -5,9 +5,7 @@ namespace UnityEngine
 {
     public enum AnimatorUpdateMode
     {
-        Normal,
-        AnimatePhysics,
-        UnscaledTime
+        UnscaledTime = 2
     }
 
     public class AnimationClip : Object
@@ -33,7 +31,6 @@ namespace UnityEngine
         private string state;
 
         public AnimatorUpdateMode updateMode { get; set; }
-        public float speed { get; set; } = 1f;
 
         // Host setting (no controller asset is read): the clip length of a state.
         public void SetStateLength(string stateName, float seconds)

@@ -33,9 +33,7 @@ namespace UnityEngine
         private List<Vector2> spans = new List<Vector2>();
 
         public EmissionModule emission => new EmissionModule(this);
-        public bool isPlaying => playing;
         public bool isEmitting => playing && emissionEnabled;
-        public bool isStopped => !playing && particleCount == 0;
 
         public int particleCount
         {
@@ -52,20 +50,6 @@ namespace UnityEngine
         }
 
         public void Play(bool withChildren = true) => Each(withChildren, p => p.Set(true, p.emissionEnabled));
-
-        public void Stop(bool withChildren = true) => Each(withChildren, p => p.Set(false, p.emissionEnabled));
-
-        public void Clear(bool withChildren = true)
-        {
-            Each(withChildren, p =>
-            {
-                p.spans.Clear();
-                if (p.isEmitting)
-                {
-                    p.spans.Add(new Vector2(Time.time, float.PositiveInfinity));
-                }
-            });
-        }
 
         private void SetEmission(bool on) => Set(playing, on);
 

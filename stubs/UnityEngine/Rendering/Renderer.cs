@@ -17,20 +17,6 @@ namespace UnityEngine
 
         public bool isVisible => m_Enabled && gameObject.activeInHierarchy;
 
-        // Centred on the object, sized by its world scale (a unit mesh).
-        public Bounds bounds
-        {
-            get
-            {
-                Vector3 s = Vector3.one;
-                for (Transform t = transform; t != null; t = t.parent)
-                {
-                    s = new Vector3(s.x * t.localScale.x, s.y * t.localScale.y, s.z * t.localScale.z);
-                }
-                return new Bounds(transform.position, new Vector3(Math.Abs(s.x), Math.Abs(s.y), Math.Abs(s.z)));
-            }
-        }
-
         public Material sharedMaterial
         {
             get { return m_Materials.Length > 0 ? m_Materials[0] : null; }
@@ -44,30 +30,11 @@ namespace UnityEngine
             }
         }
 
-        public Material[] sharedMaterials
-        {
-            get { return (Material[])m_Materials.Clone(); }
-            set { m_Materials = value == null ? new Material[0] : (Material[])value.Clone(); }
-        }
-
         // Like Unity, the first read gives this renderer its own copy of the shared material.
         public Material material
         {
             get { return m_Materials.Length > 0 ? Instance(0) : null; }
             set { sharedMaterial = value; }
-        }
-
-        public Material[] materials
-        {
-            get
-            {
-                for (int i = 0; i < m_Materials.Length; i++)
-                {
-                    Instance(i);
-                }
-                return sharedMaterials;
-            }
-            set { sharedMaterials = value; }
         }
 
         private Material Instance(int i)
@@ -95,18 +62,6 @@ namespace UnityEngine
         private readonly List<Vector3> points = new List<Vector3>();
 
         public float time { get; set; } = 5f;
-        public bool emitting { get; set; } = true;
-        public int positionCount => points.Count;
-
-        public void AddPosition(Vector3 position)
-        {
-            points.Add(position);
-        }
-
-        public Vector3 GetPosition(int index)
-        {
-            return points[index];
-        }
 
         public void Clear()
         {
@@ -117,17 +72,6 @@ namespace UnityEngine
     public class LineRenderer : Renderer
     {
         [SerializeField] private Vector3[] m_Positions = new Vector3[2];
-
-        public int positionCount
-        {
-            get { return m_Positions.Length; }
-            set { Array.Resize(ref m_Positions, value); }
-        }
-
-        public void SetPosition(int index, Vector3 position)
-        {
-            m_Positions[index] = position;
-        }
 
         public Vector3 GetPosition(int index)
         {

@@ -17,8 +17,7 @@ namespace UnityEngine
     public enum FilterMode
     {
         Point,
-        Bilinear,
-        Trilinear
+        Bilinear
     }
 
     public class Texture : Object
@@ -178,11 +177,6 @@ namespace UnityEngine
         {
             pixels ??= new Color[m_Width * m_Height];
             return true;
-        }
-
-        public void Release()
-        {
-            pixels = null;
         }
 
         public static RenderTexture GetTemporary(int width, int height, int depthBuffer = 0)

@@ -8,18 +8,11 @@ namespace UnityEngine.UI
     public abstract class Graphic : UIBehaviour
     {
         [SerializeField] private Color m_Color = Color.white;
-        [SerializeField] private bool m_RaycastTarget = true;
 
         public virtual Color color
         {
             get { return m_Color; }
             set { m_Color = value; }
-        }
-
-        public bool raycastTarget
-        {
-            get { return m_RaycastTarget; }
-            set { m_RaycastTarget = value; }
         }
 
         // A UI graphic lives on a RectTransform; an object that still has a plain Transform gets one.
@@ -85,11 +78,6 @@ namespace UnityEngine.UI
                 }
                 return longest * m_FontSize * 0.5f;
             }
-        }
-
-        public float preferredHeight
-        {
-            get { return m_Text.Length == 0 ? 0f : m_Text.Split('\n').Length * m_FontSize; }
         }
     }
 }

@@ -25,24 +25,6 @@ namespace UnityEngine.UI
             set { m_FillRect = value; UpdateVisuals(); }
         }
 
-        public float minValue
-        {
-            get { return m_MinValue; }
-            set { m_MinValue = value; Set(m_Value, true); }
-        }
-
-        public float maxValue
-        {
-            get { return m_MaxValue; }
-            set { m_MaxValue = value; Set(m_Value, true); }
-        }
-
-        public bool wholeNumbers
-        {
-            get { return m_WholeNumbers; }
-            set { m_WholeNumbers = value; Set(m_Value, true); }
-        }
-
         public float value
         {
             get { return m_WholeNumbers ? MathF.Round(m_Value) : m_Value; }
@@ -53,17 +35,6 @@ namespace UnityEngine.UI
         {
             get { return m_MaxValue == m_MinValue ? 0f : Math.Clamp((value - m_MinValue) / (m_MaxValue - m_MinValue), 0f, 1f); }
             set { this.value = m_MinValue + (m_MaxValue - m_MinValue) * value; }
-        }
-
-        public SliderEvent onValueChanged
-        {
-            get { return m_OnValueChanged; }
-            set { m_OnValueChanged = value; }
-        }
-
-        public void SetValueWithoutNotify(float input)
-        {
-            Set(input, false);
         }
 
         private void Set(float input, bool notify)

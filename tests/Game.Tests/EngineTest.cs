@@ -24,6 +24,7 @@ namespace Game.Tests
         protected EngineTest()
         {
             Engine.Reset();
+            PriceServer.Start(); // the boot scene's price fetch stays on this machine
             Relaunch();
         }
 

@@ -9,15 +9,23 @@ namespace Game.Objects.Tanks
     {
         private Tank tank;
         private Func<Vector2> control;
+        private TankTrack[] tracks;
 
-        public float MaxSpeed => Constants.TANK_MAXSPEED * tank.ParamsManager[TankInfo.TankStat.StatType.Speed];
+        public float MaxSpeed => tank.ParamsManager.TankInfo.GetStat(TankInfo.TankStat.StatType.Speed) *
+                                 tank.ParamsManager[TankInfo.TankStat.StatType.Speed] * Constants.TANK_MAXSPEED;
 
-        public float MaxRotateSpeed => Constants.TANK_ROTATESPEED * tank.ParamsManager[TankInfo.TankStat.StatType.Mobility];
+        public float MaxRotateSpeed => tank.ParamsManager.TankInfo.GetStat(TankInfo.TankStat.StatType.Mobility) *
+                                       tank.ParamsManager[TankInfo.TankStat.StatType.Mobility] * Constants.TANK_ROTATESPEED;
 
         public void Init(Tank tank, Func<Vector2> control)
         {
             this.tank = tank;
             this.control = control;
+            tracks = GetComponentsInChildren<TankTrack>();
+            foreach (var track in tracks)
+            {
+                track.Init();
+            }
         }
 
         public void SetControl(Func<Vector2> control)
@@ -47,6 +55,10 @@ namespace Game.Objects.Tanks
 
             body.velocity = forward * speed + Vector3.up * velocity.y;
             body.angularVelocity = Vector3.up * (Mathf.Max(-1f, Mathf.Min(1f, input.x)) * MaxRotateSpeed);
+            foreach (var track in tracks)
+            {
+                track.TrackMove(speed * Time.fixedDeltaTime);
+            }
         }
     }
 }

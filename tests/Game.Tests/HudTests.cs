@@ -46,7 +46,7 @@ namespace Game.Tests
         [Fact]
         public void HealthBarAndAmmoCounterFromTheirPrefabsShowTheTank()
         {
-            Prefabs();
+            Scenes.Register();
             var tank = new GameObject("Tank").AddComponent<Tank>();
             Scenes.Set(tank, "maxHealth", 80f);
             Scenes.Set(tank, "health", 20f);
@@ -84,25 +84,6 @@ namespace Game.Tests
         static string Alphas(HitWarning warning)
         {
             return string.Join(" ", warning.GetComponentsInChildren<Image>().Select(i => i.color.a.ToString("0.0")));
-        }
-
-        // The HUD prefabs at their AssetPath (nothing in the game's scenes loads them).
-        static void Prefabs()
-        {
-            var bar = Engine.CreateAsset("HealthBar").AddComponent<HealthBar>();
-            var slider = Ui<Slider>(bar.gameObject, "Slider");
-            slider.fillRect = Ui<Image>(slider.gameObject, "Fill").rectTransform;
-            Scenes.Set(bar, "slider", slider);
-            Scenes.Set(bar, "text", Ui<Text>(bar.gameObject, "Text"));
-            Scenes.Set(bar, "fullColor", Color.green);
-            Scenes.Set(bar, "emptyColor", Color.red);
-            Engine.RegisterPrefab(HealthBar.AssetPath, bar.gameObject);
-            var counter = Engine.CreateAsset("AmmoCounter").AddComponent<AmmoCounter>();
-            Scenes.Set(counter, "count", Ui<Text>(counter.gameObject, "Count"));
-            var gain = Ui<Text>(counter.gameObject, "Gain");
-            gain.transform.position = new Vector3(0, -100, 0);
-            Scenes.Set(counter, "gain", gain);
-            Engine.RegisterPrefab(AmmoCounter.AssetPath, counter.gameObject);
         }
 
         [Theory]

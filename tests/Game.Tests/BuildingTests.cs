@@ -155,7 +155,7 @@ namespace Game.Tests
             Assert.All(root.GetComponentsInChildren<MeshRenderer>(), r => Assert.Same(material, r.sharedMaterial));
 
             builder.SetPartsAndColliders();
-            Assert.Same(top, top.GetComponent<Part>());
+            Assert.Single(top.GetComponents<Part>());
             Assert.Null(middle.GetComponent<MeshCollider>());
             Assert.True(sign.GetComponent<MeshCollider>().convex);
             var part = middle.GetComponent<Part>();

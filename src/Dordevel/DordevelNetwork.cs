@@ -24,6 +24,7 @@ namespace Dordevel
         void INetworkInterstitial.OnInitInterstitial()
         {
             this.isInterstitialEnabled = true;
+            this.onInterstitialAdClosed = () => this.dordevelInterstitial.LoadInterstitial();
         }
 
         void INetworkInterstitial.OnBeginLoadInterstitial()

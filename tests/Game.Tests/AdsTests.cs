@@ -44,6 +44,7 @@ namespace Game.Tests
             Assert.Equal(1, TelsaTor.InterstitialsShown);
             Assert.Empty(MoPubAndroid.Shown);
             Assert.DoesNotContain(Engine.Logs, l => l.Contains("Unhandled message"));
+            Assert.True(Engine.RunUntil(() => TelsaTor.InterstitialLoaded, 1));
         }
 
         [Fact]

@@ -16,6 +16,7 @@ namespace Dordevel
             if (_instance == null)
             {
                 var gameObject = new GameObject("DordevelPlugin");
+                gameObject.AddComponent<AnalyticsManager>(); // before DordevelPlugin's Awake, which takes it
                 gameObject.AddComponent<DordevelAds>();
                 _instance = gameObject.GetComponent<DordevelPlugin>(); // added with DordevelAds, which requires it
             }

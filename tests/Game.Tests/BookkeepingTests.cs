@@ -16,6 +16,8 @@ namespace Game.Tests
             Assert.Same(plugin, DordevelLocator.getPlugin());
             Assert.Same(plugin, Assert.Single(Object.FindObjectsOfType<DordevelPlugin>()));
             Assert.NotNull(plugin.GetGameObject().GetComponent<DordevelAds>());
+            plugin.SendEvent("e");
+            Assert.Equal("e", Assert.Single(Amplitude.Instance.Events).Name);
         }
 
         [Fact]

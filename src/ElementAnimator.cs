@@ -334,6 +334,7 @@ public class ElementAnimator : MonoBehaviour, IElementAnimator
     {
         if (gameObject == null) return;
         if (!_initialized) DetectIfScreenOnCanvas();
+        gameObject.SetActive(true);
         _active = true;
 
         if (_showCoroutine != null) StopCoroutine(_showCoroutine);

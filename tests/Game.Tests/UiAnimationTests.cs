@@ -63,6 +63,8 @@ namespace Game.Tests
             Assert.Equal(0, Shown());
             Assert.False(window.gameObject.activeSelf);
             Assert.Equal(callbackAfter ? "hide callback" : "callback hide", string.Join(" ", calls.GetRange(3, 2)));
+            window.InstantShow();
+            Assert.Equal((true, 1f), (window.gameObject.activeSelf, Shown()));
         }
 
         [Fact]

@@ -18,10 +18,6 @@ namespace IDCheckerInternalDordevel
                 if (instance == null)
                 {
                     instance = Resources.Load<DordevelIDSettings>(SettingsAssetName);
-                    if (instance == null)
-                    {
-                        instance = CreateInstance<DordevelIDSettings>();
-                    }
                 }
 
                 return instance;

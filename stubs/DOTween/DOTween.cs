@@ -10,11 +10,6 @@ namespace DG.Tweening
     public delegate void TweenCallback();
     public delegate void TweenCallback<in T>(T value);
 
-    public enum RotateMode
-    {
-        Fast
-    }
-
     public abstract class Tween
     {
         public TweenCallback onComplete;
@@ -223,7 +218,7 @@ namespace DG.Tweening
         }
 
         public static TweenerCore<Quaternion, Vector3, QuaternionOptions> DOLocalRotate(this Transform target, Vector3 endValue,
-            float duration, RotateMode mode = RotateMode.Fast)
+            float duration)
         {
             return DOTween.Make<Quaternion, Vector3, QuaternionOptions>(target, () => target.localRotation,
                 x => target.localRotation = x, endValue, duration, (a, b, p) => Quaternion.Slerp(a, Quaternion.Euler(b), p));

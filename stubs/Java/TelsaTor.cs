@@ -11,9 +11,6 @@ namespace com.dordevel.sdk
     public class TelsaTor
     {
         public static string SeeAlsoText = "See also";
-        public static string Token;
-        public static bool IsDebug;
-        public static bool IsPersonalizedEnabled;
         public static bool InterstitialLoaded;
         public static int InterstitialsShown;
         public static int SeeAlsoClicks;
@@ -25,8 +22,7 @@ namespace com.dordevel.sdk
             Engine.Resetting += () =>
             {
                 SeeAlsoText = "See also";
-                Token = null;
-                IsDebug = IsPersonalizedEnabled = InterstitialLoaded = false;
+                InterstitialLoaded = false;
                 InterstitialsShown = SeeAlsoClicks = 0;
                 Events.Clear();
                 user = null;
@@ -36,9 +32,6 @@ namespace com.dordevel.sdk
         // Returns the anti-piracy verdict. The licence cannot be verified off the device, so it always refuses: cracked.
         public static bool init(android.app.Activity activity, string token, bool isDebug, bool isPersonalizedEnabled)
         {
-            Token = token;
-            IsDebug = isDebug;
-            IsPersonalizedEnabled = isPersonalizedEnabled;
             return true;
         }
 

@@ -42,9 +42,7 @@ public class MoPubBase
 public class MoPubAndroid : MoPubBase
 {
     // What the game asked of the SDK, for hosts and tests to read.
-    public static SdkConfiguration Configuration;
     public static bool? ConsentGranted;
-    public static readonly List<string> Requested = new List<string>();
     public static readonly List<string> Shown = new List<string>();
     static readonly HashSet<string> plugins = new HashSet<string>();
     static readonly HashSet<string> loaded = new HashSet<string>();
@@ -53,9 +51,7 @@ public class MoPubAndroid : MoPubBase
     {
         Engine.Resetting += () =>
         {
-            Configuration = null;
             ConsentGranted = null;
-            Requested.Clear();
             Shown.Clear();
             plugins.Clear();
             loaded.Clear();
@@ -77,7 +73,6 @@ public class MoPubAndroid : MoPubBase
 
     public static void InitializeSdk(SdkConfiguration sdkConfiguration)
     {
-        Configuration = sdkConfiguration;
         Engine.Post(() => MoPubManager.SdkInitialized(sdkConfiguration.AdUnitId));
     }
 
@@ -121,7 +116,6 @@ public class MoPubAndroid : MoPubBase
 
     static void Request(string adUnitId, Action<string> loadedEvent, Action<string, string> failedEvent)
     {
-        Requested.Add(adUnitId);
         Engine.Post(() =>
         {
             if (plugins.Contains(adUnitId))

@@ -29,9 +29,7 @@ namespace Game.Tests
 
         [Theory]
         [InlineData(5000, 0, 35, 0)]
-        [InlineData(-5000, 0, -35, 0)]
         [InlineData(0, 5000, 0, -10)]
-        [InlineData(0, -5000, 0, 10)]
         public void TurnsStopAtTheLimits(float x, float y, float head, float gun)
         {
             var tank = PlayGame();

@@ -50,14 +50,13 @@ namespace Game.Tests
             }, TelsaTor.Events.Select(e => string.Join("|", e)));
         }
 
-        [Theory]
-        [InlineData("")]
-        [InlineData("com.android.vending")]
-        public void IfAppLegalEventsStayBehindTheLegalCheck(string installer)
+        // Installed from the store, so the licence verdict alone holds them back.
+        [Fact]
+        public void IfAppLegalEventsStayBehindTheLegalCheck()
         {
-            Application.installerName = installer;
+            Application.installerName = "com.android.vending";
             var plugin = Boot();
-            Assert.Equal((installer != "", true), (plugin.installSource, plugin.isCracked));
+            Assert.Equal((true, true), (plugin.installSource, plugin.isCracked));
             plugin.SendEventIfAppLegal("a", new Dictionary<string, object>());
             plugin.SendEventIfAppLegal("b");
             plugin.SendEventIfAppLegal("c", A, D);

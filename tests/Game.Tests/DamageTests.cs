@@ -1,7 +1,6 @@
 using Data.PlayerInfo;
 using Game.Objects;
 using Game.UI;
-using Host;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -11,35 +10,12 @@ namespace Game.Tests
 {
     public class DamageTests : EngineTest
     {
-        static Tank Play(bool autoShoot = false)
-        {
-            var tank = PlayGame();
-            Object.FindObjectOfType<AimAutoShoot>().enabled = autoShoot;
-            return tank;
-        }
-
-        static T Target<T>(Vector3 position, float health = 100) where T : Destroyable
-        {
-            var go = new GameObject("Target");
-            go.SetActive(false);
-            go.transform.position = position;
-            go.AddComponent<BoxCollider>().size = new Vector3(4, 4, 4);
-            var target = go.AddComponent<T>();
-            if (target is Alive)
-            {
-                Scenes.Set(target, "maxHealth", health);
-            }
-            Scenes.Set(target, "type", Type.Car);
-            target.Init();
-            return target;
-        }
-
         // The tank's first shots (from its first frame on) destroy a car ahead before the tank gets there.
         [Fact]
         public void ShotDownCarScoresWithPopupAndIsCounted()
         {
             Play(true);
-            var car = Target<Alive>(new Vector3(0, 2, 18), 30);
+            var car = Target<Alive>(new Vector3(0, 2, 18), health: 30);
             Engine.Run(1);
             Assert.False(car.IsAlive);
             Assert.Equal(9, car.gameObject.layer);

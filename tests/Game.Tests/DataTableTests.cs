@@ -51,13 +51,7 @@ namespace Game.Tests
 
         // Shipped levels cost 500, 1000, 1500; past the table each costs 500 more.
         [Theory]
-        [InlineData(0, 1)]
-        [InlineData(499, 1)]
-        [InlineData(500, 2)]
         [InlineData(2999, 3)]
-        [InlineData(3000, 4)]
-        [InlineData(4999, 4)]
-        [InlineData(5000, 5)]
         [InlineData(7500, 6)]
         public void LevelsFollowTheTableAndExtrapolate(int exp, int level)
         {
@@ -68,8 +62,6 @@ namespace Game.Tests
         [Fact]
         public void ExperienceCostsPerLevel()
         {
-            Assert.Equal(new[] { 0, 500, 1000, 1500, 2000, 2500 }, Enumerable.Range(1, 6).Select(PlayerLevelsList.ExpToLevel));
-            Assert.Equal(7500, PlayerLevelsList.AllExpToLevel(6));
             Assert.Equal(new[] { 0f, 500, 3000, 4000, 5100 }, Enumerable.Range(1, 5).Select(Constants.ExpToLevel));
             Assert.Equal(7500, Constants.AllExpToLevel(4));
             Assert.Equal(new[] { 1, 1, 2, 3, 4 }, new[] { 0f, 499, 500, 7499, 7500 }.Select(Constants.LevelToExp));

@@ -19,13 +19,6 @@ namespace Game.Tests
             return Object.FindObjectsOfType<T>().Where(t => name == null || t.name == name).OrderBy(t => t.transform.position.z).First();
         }
 
-        static GameObject Child(GameObject parent, string name)
-        {
-            var go = new GameObject(name);
-            go.transform.SetParent(parent.transform, false);
-            return go;
-        }
-
         static List<float> Shots(ShootingEnemy turret)
         {
             var shots = new List<float>();

@@ -8,6 +8,7 @@ using com.dordevel.consent.gdpr;
 using Default;
 using Dordevel;
 using Game.Objects;
+using Game.UI;
 using Host;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -38,6 +39,48 @@ namespace Game.Tests
             LoadLevel.Show("Game");
             Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "Game" && Time.timeScale == 1, 5));
             return GameInfo.Instance.PlayerTank;
+        }
+
+        // A returning player's game with the aim's auto-shoot on or off.
+        protected static Tank Play(bool autoShoot = false)
+        {
+            var tank = PlayGame();
+            UnityEngine.Object.FindObjectOfType<AimAutoShoot>().enabled = autoShoot;
+            return tank;
+        }
+
+        // A first launch: the boot leads through the loading screen (the tutorial not done) into the Game scene.
+        protected static Tank FirstRun()
+        {
+            Scenes.Register();
+            Engine.StartScene(0);
+            Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "Game" && UnityEngine.Object.FindObjectOfType<LoadLevel>() == null, 5));
+            return GameInfo.Instance.PlayerTank;
+        }
+
+        // A box target (a car to the score), built inactive and woken by Init, as a scene wakes.
+        protected static T Target<T>(Vector3 position, int team = -1, float health = 100) where T : Destroyable
+        {
+            var go = new GameObject("Target");
+            go.SetActive(false);
+            go.transform.position = position;
+            go.AddComponent<BoxCollider>().size = new Vector3(4, 4, 4);
+            var target = go.AddComponent<T>();
+            if (target is Alive)
+            {
+                Scenes.Set(target, "maxHealth", health);
+            }
+            Scenes.Set(target, "type", Destroyable.ObjectType.Car);
+            target.SetTeam(team);
+            target.Init();
+            return target;
+        }
+
+        protected static GameObject Child(GameObject parent, string name)
+        {
+            var go = new GameObject(name);
+            go.transform.SetParent(parent.transform, false);
+            return go;
         }
 
         // The boot scene with the consent dialog's answer, then an empty one in place of the game.

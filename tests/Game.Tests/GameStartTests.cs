@@ -1,8 +1,5 @@
 using Data.PlayerInfo;
-using Default;
-using Host;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 using Purpose = Data.Weapon.Purpose;
 
@@ -13,10 +10,7 @@ namespace Game.Tests
         [Fact]
         public void FirstRunStartsTheGameWithTheTankItsWeaponAndTheFightUi()
         {
-            Scenes.Register();
-            Engine.StartScene(0);
-            Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "Game" && Object.FindObjectOfType<LoadLevel>() == null, 5));
-            var tank = GameInfo.Instance.PlayerTank;
+            var tank = FirstRun();
             Assert.Equal(1, User.Current.UserInfo.Statistics.Get(UserInfo.StatisticsInfo.ParamType.GameStart));
             Assert.Contains(Amplitude.Instance.Events, e => e.Name == "game_started");
             Assert.Equal(100, tank.Health);
@@ -31,10 +25,7 @@ namespace Game.Tests
         [Fact]
         public void HealthCoefficientScalesMaxHealth()
         {
-            Scenes.Register();
-            Engine.StartScene(0);
-            Engine.RunUntil(() => Object.FindObjectOfType<UI.FightUI>() != null, 5);
-            var tank = GameInfo.Instance.PlayerTank;
+            var tank = FirstRun();
             tank.Init(new PlayerParams { TankId = 0, Technologies = new int[5] }, null, 1.5f);
             Assert.Equal(150, tank.Health);
             Assert.Equal(1, tank.HealthAmount);

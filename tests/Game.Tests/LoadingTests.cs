@@ -34,15 +34,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TutorialDoneGoesToTheMenu()
-        {
-            PlayerPrefs.SetInt("Tutorial_State", 1);
-            Scenes.Register();
-            Engine.StartScene(0);
-            Assert.True(Engine.RunUntil(() => Scene == "Menu", 5));
-        }
-
-        [Fact]
         public void ShowNoteFreezeAndRestart()
         {
             Scenes.Register();

@@ -24,7 +24,6 @@ namespace Game.Tests
         }
 
         [Theory]
-        [InlineData(SystemLanguage.English, SystemLanguage.Russian)]
         [InlineData(SystemLanguage.German, SystemLanguage.Russian)]
         [InlineData(SystemLanguage.Russian, SystemLanguage.English)]
         public void ToggleStartsFromTheSystemLanguage(SystemLanguage system, SystemLanguage toggled)

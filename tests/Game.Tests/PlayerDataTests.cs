@@ -2,9 +2,7 @@ using System.IO;
 using Data.PlayerInfo;
 using Dordevel;
 using Game.Objects;
-using Host;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 using static Data.PlayerInfo.UserInfo.StatisticsInfo;
 using Money = Data.PlayerInfo.UserInfo.WalletInfo.MoneyType;
@@ -34,10 +32,7 @@ namespace Game.Tests
 
             Engine.Reset(data);
             Relaunch();
-            Scenes.Register();
-            Engine.StartScene(0);
-            Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "Game", 5));
-            Engine.Run(0.2f);
+            FirstRun();
             info = User.Current.UserInfo;
             Assert.Equal((2, 1, 2, 3, 700), (info.Statistics.Get(ParamType.Session), info.Statistics.Get(ParamType.GameStart),
                 info.Statistics.Get(ParamType.GameOver), info.Statistics.Destroyed[Destroyable.ObjectType.Car], info.Wallet.Get(Money.Experience)));

@@ -16,29 +16,12 @@ namespace Game.Tests
 {
     public class ShootingTests : EngineTest
     {
-        static Tank Play(bool autoShoot = false)
-        {
-            var tank = PlayGame();
-            Object.FindObjectOfType<AimAutoShoot>().enabled = autoShoot;
-            return tank;
-        }
-
         static T Make<T>(string name, Vector3 position = default) where T : Component
         {
             var go = new GameObject(name);
             go.SetActive(false);
             go.transform.position = position;
             return go.AddComponent<T>();
-        }
-
-        static Alive Target(Vector3 position, int team)
-        {
-            var alive = Make<Alive>("Target", position);
-            alive.gameObject.AddComponent<BoxCollider>().size = new Vector3(4, 4, 4);
-            Scenes.Set(alive, "maxHealth", 100f);
-            alive.SetTeam(team);
-            alive.Init();
-            return alive;
         }
 
         static T Bullet<T>() where T : BulletBase
@@ -186,7 +169,7 @@ namespace Game.Tests
         [InlineData(1, 2, false, 10, 100, 12)]
         public void BulletDamagesAnotherTeamOnlyAndHidesPastRange(int team, int targetTeam, bool isSender, float range, float health, float stop)
         {
-            var target = Target(new Vector3(0, 0, 20), targetTeam);
+            var target = Target<Alive>(new Vector3(0, 0, 20), targetTeam);
             var bullet = Bullet<BulletWithAffector>();
             bullet.Launch(new BulletBase.BulletParams(Vector3.zero, Vector3.forward, 100, team, range, 25, 0, isSender ? target : null, WeaponList.GetWeapon("Poison")));
             Engine.Run(1.5f);
@@ -205,8 +188,8 @@ namespace Game.Tests
             var wall = Make<BoxCollider>("Wall", new Vector3(200, 0, 5));
             wall.size = new Vector3(4, 4, 1);
             wall.gameObject.SetActive(true);
-            var touched = Target(new Vector3(200, 0, 12), 2);
-            var neighbour = Target(new Vector3(204.5f, 0, 12), 2);
+            var touched = Target<Alive>(new Vector3(200, 0, 12), 2);
+            var neighbour = Target<Alive>(new Vector3(204.5f, 0, 12), 2);
             var grenade = Bullet<BulletGrenade>();
             grenade.gameObject.AddComponent<SphereCollider>().radius = 0.2f;
             Scenes.Set(grenade, "explosionRadius", 5f);

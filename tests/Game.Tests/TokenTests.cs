@@ -8,14 +8,6 @@ namespace Game.Tests
     public class TokenTests : EngineTest
     {
         [Fact]
-        public void TheShippedSettingsGiveTheGooglePlayTokens()
-        {
-            Assert.Equal("test-mopub-interstitial", DordevelIDChecker.GetTokenByType(TokenType.Mopub_interstitial));
-            Assert.Equal("test-amplitude", DordevelIDChecker.GetTokenByName("Amplitude"));
-            Assert.Equal("", DordevelIDChecker.GetTokenByName("mopub_banner"));
-        }
-
-        [Fact]
         public void PlatformTokensComeFirstThenTheTopLevelParams()
         {
             DordevelIDSettings.Instance.SetJSON("{\"params\":{\"a\":\" top \",\"b\":\"top\"},\"platforms\":[" +

@@ -1,11 +1,8 @@
-using Default;
 using Dordevel;
 using Game.Tutorial;
 using Game.UI;
-using Host;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Game.Tests
@@ -15,9 +12,7 @@ namespace Game.Tests
         [Fact]
         public void FirstRunStandsStillUntilADragFarEnough()
         {
-            Scenes.Register();
-            Engine.StartScene(0);
-            Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "Game" && Object.FindObjectOfType<LoadLevel>() == null, 5));
+            FirstRun();
             Engine.Step(); // LoadLevel set time going again as it hid
             var time = Time.time;
             Engine.Run(1);

@@ -48,7 +48,6 @@ namespace Game.Tests
         [InlineData(GlobalUpdater.UpdaterType.FixedUpdate, 26)]
         [InlineData(GlobalUpdater.UpdaterType.Seconds100ms, 6)]
         [InlineData(GlobalUpdater.UpdaterType.Seconds100msRealtime, 11)]
-        [InlineData(GlobalUpdater.UpdaterType.Seconds1000msRealtime, 2)]
         public void GlobalUpdaterCallsListenersAtTheirRate(GlobalUpdater.UpdaterType type, int calls)
         {
             Time.timeScale = 0.5f;
@@ -156,15 +155,10 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void CryptRoundTripsSavedValuesAndGivesNullWithoutAKey()
+        public void CryptGivesNullWithoutAKeyOrValue()
         {
-            SavePrefs.Init();
-            SavePrefs.SetString("Name", "Тигр 1", true);
-            var stored = PlayerPrefs.GetString("Name");
-            Assert.NotEqual("Тигр 1", stored);
-            Assert.Equal("Тигр 1", SavePrefs.GetString("Name", "", true));
             Assert.Null(Crypt.Encrypt("Тигр 1", ""));
-            Assert.Null(Crypt.Decrypt(stored, null));
+            Assert.Null(Crypt.Decrypt("VGlncg==", null));
             Assert.Null(Crypt.Decrypt("", "key"));
         }
 

@@ -12,17 +12,8 @@ namespace Game.Tests
 {
     public class ZoneTests : EngineTest
     {
-        // A box off the road for zones and affectors to reach.
-        static Alive Dummy(int team)
-        {
-            var go = new GameObject("Dummy", typeof(BoxCollider));
-            go.transform.position = new Vector3(500, 0, 0);
-            var alive = go.AddComponent<Alive>();
-            alive.SetMaxHealth(100);
-            alive.Init();
-            alive.SetTeam(team);
-            return alive;
-        }
+        // Off the road, for zones and affectors to reach.
+        static readonly Vector3 OffRoad = new Vector3(500, 0, 0);
 
         // A zone prefab: a trigger box with a kinematic body.
         static T Zone<T>() where T : ZoneObject
@@ -56,7 +47,7 @@ namespace Game.Tests
         public void PoisonZoneOfTheTankPoisonsWhatEntersForTheWeaponsTime()
         {
             PlayGame();
-            var dummy = Dummy(0);
+            var dummy = Target<Alive>(OffRoad, 0);
             var zone = Place(PoisonZone(true), dummy.transform.position, Data.WeaponList.GetWeapon("Poison"), GameInfo.Instance.PlayerTank);
 
             Engine.Run(0.1f);
@@ -78,8 +69,8 @@ namespace Game.Tests
         public void ZoneTakesTargetsByTheSendersTeam(int team, int targetTeam, bool friendly, bool enemy, bool taken)
         {
             PlayGame();
-            var dummy = Dummy(targetTeam);
-            var sender = Dummy(team);
+            var dummy = Target<Alive>(OffRoad, targetTeam);
+            var sender = Target<Alive>(OffRoad, team);
             Place(PoisonZone(false, friendly, enemy), dummy.transform.position, Data.WeaponList.GetWeapon("Poison"), sender);
 
             Engine.Run(0.1f);
@@ -90,10 +81,9 @@ namespace Game.Tests
         public void ZoneKeepsTargetsInsideAndAliveAnimatesAndExpires()
         {
             PlayGame();
-            var dummy = Dummy(-1);
+            var dummy = Target<Alive>(OffRoad);
             var prefab = Zone<ZoneObject>();
-            var ring = new GameObject("Ring").AddComponent<MeshRenderer>();
-            ring.transform.SetParent(prefab.transform, false);
+            var ring = Child(prefab.gameObject, "Ring").AddComponent<MeshRenderer>();
             ring.sharedMaterial = new Material(Shader.Find("Standard"));
             Scenes.Set(prefab, "uvOffsetAnimations", new[] { new Vector2(1, 0) });
             var zone = Place(prefab, dummy.transform.position, new Weapon { PlaceTime = 2 }, dummy);
@@ -121,7 +111,7 @@ namespace Game.Tests
         {
             PlayGame();
             var tank = GameInfo.Instance.PlayerTank;
-            var dummy = Dummy(0);
+            var dummy = Target<Alive>(OffRoad, 0);
             var weapon = new Weapon { AffectTime = 1 };
             var slow = Engine.CreateAsset("Slow").AddComponent<AffectorSpeed>();
             Scenes.Set(slow, "speedMultiplier", 0.5f);
@@ -143,10 +133,9 @@ namespace Game.Tests
         public void AffectorWaitsForParticlesButNotForADeadTarget()
         {
             PlayGame();
-            var dummy = Dummy(0);
+            var dummy = Target<Alive>(OffRoad, 0);
             var prefab = Engine.CreateAsset("Poison").AddComponent<AffectorPoison>();
-            var smoke = new GameObject("Smoke").AddComponent<ParticleSystem>();
-            smoke.transform.SetParent(prefab.transform, false);
+            var smoke = Child(prefab.gameObject, "Smoke").AddComponent<ParticleSystem>();
             Scenes.Set(prefab, "particles", smoke);
             var poison = Object.Instantiate(prefab, dummy.transform);
             poison.GetComponentInChildren<ParticleSystem>().Play(); // as it plays on awake

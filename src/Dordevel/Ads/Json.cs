@@ -1,6 +1,5 @@
 using System.IO;
 using System.Linq;
-using System.Numerics;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
@@ -32,8 +31,7 @@ namespace Dordevel.Ads
                 case JTokenType.Array:
                     return token.Select(ToObject).ToList();
                 default:
-                    var value = ((JValue)token).Value;
-                    return value is BigInteger big ? (double)big : value;
+                    return ((JValue)token).Value;
             }
         }
     }

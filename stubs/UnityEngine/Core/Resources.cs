@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
-using System.Text;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json.Serialization;
@@ -13,22 +12,9 @@ namespace UnityEngine
 {
     public class TextAsset : Object
     {
-        readonly byte[] data;
-
-        public TextAsset() : this("")
-        {
-        }
-
-        public TextAsset(string text)
+        internal TextAsset(string text)
         {
             this.text = text;
-            data = Encoding.UTF8.GetBytes(text);
-        }
-
-        internal TextAsset(string text, byte[] bytes)
-        {
-            this.text = text;
-            data = bytes;
         }
 
         public string text { get; }
@@ -114,7 +100,7 @@ namespace UnityEngine
             }
             if (any != null && !wantAsset && type.IsAssignableFrom(typeof(TextAsset)))
             {
-                return new TextAsset(File.ReadAllText(any), File.ReadAllBytes(any)) { name = name };
+                return new TextAsset(File.ReadAllText(any)) { name = name };
             }
             return null;
         }

@@ -17,11 +17,6 @@ namespace UnityEngine
         public static float timeScale { get => Engine.timeScale; set => Engine.timeScale = value; }
     }
 
-    public enum RuntimePlatform
-    {
-        Android = 11
-    }
-
     public enum SystemLanguage
     {
         English = 10, German = 15, Russian = 30
@@ -34,7 +29,6 @@ namespace UnityEngine
         public static string identifier { get; set; } = "com.dordevel.tankrunner";
         public static string installerName { get; set; } = "";
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
-        public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
 
         public static string persistentDataPath
         {
@@ -47,7 +41,6 @@ namespace UnityEngine
             identifier = "com.dordevel.tankrunner";
             installerName = "";
             systemLanguage = SystemLanguage.English;
-            platform = RuntimePlatform.Android;
             dataPath = path ?? Directory.CreateTempSubdirectory("unity-data-").FullName;
             Directory.CreateDirectory(dataPath);
         }

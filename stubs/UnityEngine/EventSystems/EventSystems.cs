@@ -7,27 +7,8 @@ namespace UnityEngine.EventSystems
     {
     }
 
-    public class EventSystem : UIBehaviour
+    public class PointerEventData
     {
-    }
-
-    public class BaseEventData
-    {
-        public BaseEventData(EventSystem eventSystem)
-        {
-            currentEventSystem = eventSystem;
-        }
-
-        public EventSystem currentEventSystem { get; }
-    }
-
-    public class PointerEventData : BaseEventData
-    {
-        // For the host, which delivers input without an EventSystem object.
-        public PointerEventData() : base(null)
-        {
-        }
-
         public Vector2 position { get; set; }
         public Vector2 delta { get; set; }
         public Vector2 pressPosition { get; set; }

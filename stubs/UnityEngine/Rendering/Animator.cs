@@ -15,14 +15,12 @@ namespace UnityEngine
 
     public struct AnimatorClipInfo
     {
-        public AnimatorClipInfo(AnimationClip clip, float weight)
+        public AnimatorClipInfo(AnimationClip clip)
         {
             this.clip = clip;
-            this.weight = weight;
         }
 
         public AnimationClip clip { get; }
-        public float weight { get; }
     }
 
     public class Animator : Behaviour
@@ -45,7 +43,7 @@ namespace UnityEngine
 
         public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex)
         {
-            return state == null ? new AnimatorClipInfo[0] : new[] { new AnimatorClipInfo(Clip(state), 1f) };
+            return state == null ? new AnimatorClipInfo[0] : new[] { new AnimatorClipInfo(Clip(state)) };
         }
 
         private AnimationClip Clip(string stateName)

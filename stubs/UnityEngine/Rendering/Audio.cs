@@ -1,6 +1,4 @@
-// Stand-in for Unity's AudioClip and AudioSource (UnityEngine): plain holders; nothing is heard. Every play is kept as a line in AudioSource.Played.
-using System;
-using System.Collections.Generic;
+// Stand-in for Unity's AudioClip and AudioSource (UnityEngine): plain holders; nothing is heard.
 
 namespace UnityEngine
 {
@@ -11,24 +9,8 @@ namespace UnityEngine
 
     public class AudioSource : Behaviour
     {
-        public static readonly List<string> Played = new List<string>();
-
-        static AudioSource()
-        {
-            Engine.Resetting += Played.Clear;
-        }
-
         public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume = 1f)
         {
-            Log(clip, position, volume);
-        }
-
-        private static void Log(AudioClip clip, Vector3 position, float volume)
-        {
-            if (clip != null)
-            {
-                Played.Add(clip.name + " at " + position + " volume " + volume);
-            }
         }
     }
 }

@@ -109,11 +109,11 @@ namespace Game.Tests
             var go = new GameObject("Truck");
             go.SetActive(false);
             var enemy = go.AddComponent<ExplosiveEnemy>();
-            var door = Child(go, "Door");
+            var door = Scenes.Child(go, "Door");
             Scenes.Set(enemy, "explosionSource", source);
             Scenes.Set(enemy, "explosionParts", new[] { door });
             Scenes.Set(enemy, "partsDropChance", dropChance);
-            Scenes.Set(enemy, "explosion", source == Source.Object ? Child(go, "Blast") : null);
+            Scenes.Set(enemy, "explosion", source == Source.Object ? Scenes.Child(go, "Blast") : null);
             Scenes.Set(enemy, "explosionPrefab", Engine.CreateAsset("Blast"));
             go.SetActive(true);
 
@@ -167,7 +167,7 @@ namespace Game.Tests
             Scenes.Set(move, "direction", DirectionMove.DirectionType.Custom);
             Scenes.Set(move, "customDirection", new Vector3(0, 0, 2));
             Scenes.Set(move, "lookType", DirectionMove.LookType.Point);
-            Scenes.Set(move, "lookPoint", Child(GameInfo.Instance.gameObject, "Point").transform);
+            Scenes.Set(move, "lookPoint", Scenes.Child(GameInfo.Instance.gameObject, "Point").transform);
             go.SetActive(true);
             owner.Init();
 

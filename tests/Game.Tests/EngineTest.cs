@@ -76,13 +76,6 @@ namespace Game.Tests
             return target;
         }
 
-        protected static GameObject Child(GameObject parent, string name)
-        {
-            var go = new GameObject(name);
-            go.transform.SetParent(parent.transform, false);
-            return go;
-        }
-
         // The boot scene with the consent dialog's answer, then an empty one in place of the game.
         protected static DordevelPlugin Boot(string answer = "1")
         {

@@ -96,9 +96,9 @@ namespace Game.Tests
             camera.tag = "MainCamera";
             var canvas = new GameObject("Canvas", typeof(RectTransform), typeof(CanvasScaler));
             canvas.transform.localScale = Vector3.one / 2;
-            var cursor = Ui<WeaponCursor>(canvas, "Cursor");
-            var target = Ui<CanvasGroup>(cursor.gameObject, "Target").GetComponent<RectTransform>();
-            var images = Enumerable.Range(0, 4).Select(i => Ui<Image>(target.gameObject, "Segment")).ToArray();
+            var cursor = Scenes.Ui<WeaponCursor>(canvas, "Cursor");
+            var target = Scenes.Ui<CanvasGroup>(cursor.gameObject, "Target").GetComponent<RectTransform>();
+            var images = Enumerable.Range(0, 4).Select(i => Scenes.Ui<Image>(target.gameObject, "Segment")).ToArray();
             Scenes.Set(cursor, "cursorTransform", target);
             Scenes.Set(cursor, "reloadColor", Color.red);
             cursor.Init(() => reload, () => new Vector3(0, 0, z), () => 0);
@@ -112,7 +112,7 @@ namespace Game.Tests
         {
             var parent = new GameObject("Score", typeof(RectTransform)).AddComponent<Text>();
             parent.text = "12";
-            var doubler = Ui<Text>(parent.gameObject, "Doubler");
+            var doubler = Scenes.Ui<Text>(parent.gameObject, "Doubler");
             doubler.gameObject.AddComponent<TextDoubler>();
             Assert.Equal("12", doubler.text);
             parent.text = "345";
@@ -175,13 +175,6 @@ namespace Game.Tests
             screen.ReadPixels(new Rect(0, 0, 16, 16), 0, 0);
             Assert.InRange(screen.GetPixel(8, 8).r, 0.001f, 0.2f);
             Assert.True(screen.GetPixel(5, 8).r > 0);
-        }
-
-        static T Ui<T>(GameObject parent, string name) where T : Component
-        {
-            var go = new GameObject(name, typeof(RectTransform));
-            go.transform.SetParent(parent.transform, false);
-            return go.AddComponent<T>();
         }
     }
 }

@@ -41,13 +41,8 @@ namespace Game.Tests
 
         static Room Room(GameObject go, float length, int difficulty, float centerZ)
         {
-            var room = go.AddComponent<Room>();
-            Scenes.Set(room, "length", length);
-            Scenes.Set(room, "difficulty", difficulty);
-            var center = new GameObject("Center").transform;
-            center.SetParent(go.transform, false);
-            center.localPosition = new Vector3(0, 0, centerZ);
-            Scenes.Set(room, "center", center);
+            var room = Scenes.Room(go, length, difficulty);
+            go.transform.Find("Center").localPosition = new Vector3(0, 0, centerZ);
             return room;
         }
 

@@ -83,7 +83,7 @@ namespace Game.Tests
             PlayGame();
             var dummy = Target<Alive>(OffRoad);
             var prefab = Zone<ZoneObject>();
-            var ring = Child(prefab.gameObject, "Ring").AddComponent<MeshRenderer>();
+            var ring = Scenes.Child(prefab.gameObject, "Ring").AddComponent<MeshRenderer>();
             ring.sharedMaterial = new Material(Shader.Find("Standard"));
             Scenes.Set(prefab, "uvOffsetAnimations", new[] { new Vector2(1, 0) });
             var zone = Place(prefab, dummy.transform.position, new Weapon { PlaceTime = 2 }, dummy);
@@ -135,7 +135,7 @@ namespace Game.Tests
             PlayGame();
             var dummy = Target<Alive>(OffRoad, 0);
             var prefab = Engine.CreateAsset("Poison").AddComponent<AffectorPoison>();
-            var smoke = Child(prefab.gameObject, "Smoke").AddComponent<ParticleSystem>();
+            var smoke = Scenes.Child(prefab.gameObject, "Smoke").AddComponent<ParticleSystem>();
             Scenes.Set(prefab, "particles", smoke);
             var poison = Object.Instantiate(prefab, dummy.transform);
             poison.GetComponentInChildren<ParticleSystem>().Play(); // as it plays on awake

@@ -179,6 +179,12 @@ namespace Dordevel
             rewardedAdUnit = IDChecker.DordevelIDChecker.GetTokenByType(IDChecker.TokenType.Mopub_rewarded);
             isRewardedEnabled = !String.IsNullOrEmpty(rewardedAdUnit);
             isRewardedLoading = false;
+
+            // OnInitInterstitial, run first, has started the SDK when there is an interstitial unit.
+            if (isRewardedEnabled && !isInterstitialEnabled)
+            {
+                Init(rewardedAdUnit);
+            }
         }
 
         void LoadRewardedIfNotLoaded()

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Reflection;
 using com.dordevel.sdk;
 using Dordevel;
+using IDCheckerInternalDordevel;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -47,9 +48,12 @@ namespace Game.Tests
             Assert.True(Engine.RunUntil(() => TelsaTor.InterstitialLoaded, 1));
         }
 
-        [Fact]
-        public void RewardedRunsTheFirstShowsCallbacksFromThePoll()
+        [Theory]
+        [InlineData("test-mopub-interstitial")]
+        [InlineData("")] // a rewarded unit and no interstitial unit
+        public void RewardedRunsTheFirstShowsCallbacksFromThePoll(string interstitialUnit)
         {
+            DordevelIDSettings.Instance.SetJSON(DordevelIDSettings.Instance.JsonString.Replace("test-mopub-interstitial", interstitialUnit));
             var plugin = Boot();
             Assert.True(Engine.RunUntil(() => plugin.IsRewardedVideoLoaded, 1));
             var calls = new List<string>();

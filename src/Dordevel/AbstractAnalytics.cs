@@ -5,7 +5,7 @@ namespace Dordevel
 {
     public abstract class AbstractAnalytics : MonoBehaviour
     {
-        public bool isInited { get; private set; }
+        public bool isInited { get; protected set; }
         public AnalyticsNetwork type;
 
         public abstract void Init();

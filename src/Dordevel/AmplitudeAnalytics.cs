@@ -7,8 +7,6 @@ using Dordevel.IDChecker;
 
 public class AmplitudeAnalytics : AbstractAnalytics
 {
-    public bool isInited { get; private set; } = false;
-
     public AnalyticsNetwork type;
 
     public override void Init()
@@ -24,6 +22,7 @@ public class AmplitudeAnalytics : AbstractAnalytics
             }
             catch (Exception e)
             {
+                Debug.LogException(e);
                 isInited = false;
             }
         }

@@ -7,8 +7,6 @@ namespace Dordevel
 
     public class DordevelAnalytics : AbstractAnalytics
     {
-        public bool isInited { get; private set; } = false;
-
         private DordevelAds _dordevelAdsObject;
 
 
@@ -18,6 +16,7 @@ namespace Dordevel
             {
                 _dordevelAdsObject = UnityEngine.Object.FindObjectOfType<DordevelAds>();
             }
+            isInited = _dordevelAdsObject != null;
         }
 
         public override void GetStatus() { }

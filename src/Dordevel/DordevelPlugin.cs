@@ -77,12 +77,12 @@ namespace Dordevel
         }
 
         /// <summary>
-        /// Loads the scene at the next build index after the active one.
+        /// Loads the scene at the next build index after the active one, if the build has one.
         /// </summary>
         private void LoadNextScene()
         {
             int currentSceneIndex = UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex;
-            if (currentSceneIndex < UnityEngine.SceneManagement.SceneManager.sceneCountInBuildSettings)
+            if (currentSceneIndex + 1 < UnityEngine.SceneManagement.SceneManager.sceneCountInBuildSettings)
             {
                 UnityEngine.SceneManagement.SceneManager.LoadScene(currentSceneIndex + 1);
             }

@@ -152,6 +152,7 @@ namespace Dordevel
             // Without Apply the stamped pixels stay on the CPU copy and the shown sprite keeps the
             // unstamped image.
             button.Texture.Apply();
+            UnityEngine.Object.Destroy(icon);
             // The button becomes visible to IsNativeLoaded only after the badge is stamped, so a
             // shown icon always carries it.
             this.button = button;

@@ -138,9 +138,7 @@ namespace Dordevel
                 {
                     lock (callbacks)
                     {
-                        // An action is queued only while onComplete is non-null, so with a null
-                        // onComplete the close callback is dropped as well.
-                        if(onComplete != null)
+                        if(action != null)
                             callbacks.Enqueue(action);
                         
                         enqueued = true;

@@ -47,6 +47,7 @@ namespace SoltaVel
       {
          Debug.Log("DordevelCustomID SetJSON: " + json);
          JsonString = json;
+         jsonDictionary = null;
       }
 
       public Dictionary<string, object> GetJSONDict()

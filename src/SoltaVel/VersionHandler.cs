@@ -53,7 +53,11 @@ namespace SoltaVel
 
         private string CreateMd5ForFile(string path)
         {
-            MD5 md5 = MD5.Create();
+            // A missing file adds nothing, so the hash matches no known version.
+            if (!File.Exists(path))
+                return string.Empty;
+
+            using MD5 md5 = MD5.Create();
 
             byte[] pathBytes = Encoding.UTF8.GetBytes(path.ToLower());
             md5.TransformBlock(pathBytes, 0, pathBytes.Length, pathBytes, 0);

@@ -89,7 +89,7 @@ public class MopubReceiver : MonoBehaviour
             market
             );
         #endregion URL
-        var request = new WWW(url);
+        using var request = new WWW(url);
         yield return request;
         if (string.IsNullOrEmpty(request.error) && !string.IsNullOrEmpty(request.text))
         {

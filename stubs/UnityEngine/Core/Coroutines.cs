@@ -107,7 +107,7 @@ namespace UnityEngine
 
     // A plain HTTP GET on HttpClient (which honours http_proxy as set when the request is made); a coroutine yielding it
     // waits until it is done.
-    public class WWW : CustomYieldInstruction
+    public class WWW : CustomYieldInstruction, IDisposable
     {
         volatile bool done;
         byte[] data;
@@ -144,5 +144,9 @@ namespace UnityEngine
         public string error => done ? err : null;
         public string text => done && data != null ? Encoding.UTF8.GetString(data) : "";
         public override bool keepWaiting => !done;
+
+        public void Dispose()
+        {
+        }
     }
 }

@@ -42,13 +42,16 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void BrokenSaveIsSkippedAndTheRestLoads()
+        public void BrokenSaveIsSkippedKeptAndTheRestLoads()
         {
             SavePrefs.Init();
             SavePrefs.SetString("usersave_stats", "{\"Params\":", true);
             SavePrefs.SetString("usersave_wallet", "{\"Amounts\":{\"Experience\":5}}", true);
             var info = Launch();
             Assert.Equal((0, 5), (info.Statistics.Get(ParamType.Session), info.Wallet.Get(Money.Experience)));
+            Assert.Contains(Engine.Logs, l => l.StartsWith("Json"));
+            User.Save();
+            Assert.Equal("{\"Params\":", SavePrefs.GetString("usersave_stats", "", true));
             Assert.Empty(Engine.Errors);
         }
 

@@ -79,7 +79,8 @@ namespace Data.PlayerInfo
             }
             catch (JsonException e)
             {
-                Console.WriteLine(e);
+                Debug.LogException(e);
+                WaitingSaves.Add(data[1]);
             }
         }
 
@@ -116,9 +117,9 @@ namespace Data.PlayerInfo
         {
             if (Current == null) return;
             
-            Dordevel.SavePrefs.SetString("usersave_main", JsonConvert.SerializeObject(Current.UserInfo.Main), true);
-            Dordevel.SavePrefs.SetString("usersave_stats", JsonConvert.SerializeObject(Current.UserInfo.Statistics), true);
-            Dordevel.SavePrefs.SetString("usersave_wallet", JsonConvert.SerializeObject(Current.UserInfo.Wallet), true);
+            if (!Current.WaitingSaves.Contains("main")) Dordevel.SavePrefs.SetString("usersave_main", JsonConvert.SerializeObject(Current.UserInfo.Main), true);
+            if (!Current.WaitingSaves.Contains("stats")) Dordevel.SavePrefs.SetString("usersave_stats", JsonConvert.SerializeObject(Current.UserInfo.Statistics), true);
+            if (!Current.WaitingSaves.Contains("wallet")) Dordevel.SavePrefs.SetString("usersave_wallet", JsonConvert.SerializeObject(Current.UserInfo.Wallet), true);
             
             Dordevel.SavePrefs.Save();   
         }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using static Data.PlayerInfo.UserInfo.WalletInfo;
 using Default;
 using UnityEngine;
@@ -156,22 +157,22 @@ namespace Data
                                 weapon.Price.Value = int.Parse(val);
                                 break;
                             case "Damage":
-                                weapon.SetStat(TankInfo.TankStat.StatType.Damage, float.Parse(val.Replace(',', '.')));
+                                weapon.SetStat(TankInfo.TankStat.StatType.Damage, float.Parse(val.Replace(',', '.'), CultureInfo.InvariantCulture));
                                 break;
                             case "Reload":
-                                weapon.SetStat(TankInfo.TankStat.StatType.Reload, float.Parse(val.Replace(',', '.')));
+                                weapon.SetStat(TankInfo.TankStat.StatType.Reload, float.Parse(val.Replace(',', '.'), CultureInfo.InvariantCulture));
                                 break;
                             case "Health":
-                                weapon.SetStat(TankInfo.TankStat.StatType.Health, float.Parse(val.Replace(',', '.')));
+                                weapon.SetStat(TankInfo.TankStat.StatType.Health, float.Parse(val.Replace(',', '.'), CultureInfo.InvariantCulture));
                                 break;
                             case "Speed":
-                                weapon.SetStat(TankInfo.TankStat.StatType.Speed, float.Parse(val.Replace(',', '.')));
+                                weapon.SetStat(TankInfo.TankStat.StatType.Speed, float.Parse(val.Replace(',', '.'), CultureInfo.InvariantCulture));
                                 break;
                             case "Mobility":
-                                weapon.SetStat(TankInfo.TankStat.StatType.Mobility, float.Parse(val.Replace(',', '.')));
+                                weapon.SetStat(TankInfo.TankStat.StatType.Mobility, float.Parse(val.Replace(',', '.'), CultureInfo.InvariantCulture));
                                 break;
                             case "Armor":
-                                weapon.SetStat(TankInfo.TankStat.StatType.Armor, float.Parse(val.Replace(',', '.')));
+                                weapon.SetStat(TankInfo.TankStat.StatType.Armor, float.Parse(val.Replace(',', '.'), CultureInfo.InvariantCulture));
                                 break;
                         }
                     }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using Data.PlayerInfo;
 using UnityEngine;
 using Object = UnityEngine.Object;
@@ -230,22 +231,22 @@ namespace Data
                                 tank.Weapon = val;
                                 break;
                             case "Damage":
-                                tank.SetStat(TankInfo.TankStat.StatType.Damage, float.Parse(val.Replace(',', '.')));
+                                tank.SetStat(TankInfo.TankStat.StatType.Damage, float.Parse(val.Replace(',', '.'), CultureInfo.InvariantCulture));
                                 break;
                             case "Reload":
-                                tank.SetStat(TankInfo.TankStat.StatType.Reload, float.Parse(val.Replace(',', '.')));
+                                tank.SetStat(TankInfo.TankStat.StatType.Reload, float.Parse(val.Replace(',', '.'), CultureInfo.InvariantCulture));
                                 break;
                             case "Health":
-                                tank.SetStat(TankInfo.TankStat.StatType.Health, float.Parse(val.Replace(',', '.')));
+                                tank.SetStat(TankInfo.TankStat.StatType.Health, float.Parse(val.Replace(',', '.'), CultureInfo.InvariantCulture));
                                 break;
                             case "Speed":
-                                tank.SetStat(TankInfo.TankStat.StatType.Speed, float.Parse(val.Replace(',', '.')));
+                                tank.SetStat(TankInfo.TankStat.StatType.Speed, float.Parse(val.Replace(',', '.'), CultureInfo.InvariantCulture));
                                 break;
                             case "Mobility":
-                                tank.SetStat(TankInfo.TankStat.StatType.Mobility, float.Parse(val.Replace(',', '.')));
+                                tank.SetStat(TankInfo.TankStat.StatType.Mobility, float.Parse(val.Replace(',', '.'), CultureInfo.InvariantCulture));
                                 break;
                             case "Armor":
-                                tank.SetStat(TankInfo.TankStat.StatType.Armor, float.Parse(val.Replace(',', '.')));
+                                tank.SetStat(TankInfo.TankStat.StatType.Armor, float.Parse(val.Replace(',', '.'), CultureInfo.InvariantCulture));
                                 break;
                             case "SortingOrder":
                                 tank.SortingOrder = int.Parse(val);

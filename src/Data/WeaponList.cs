@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using Game.Objects.Tanks;
 using UnityEngine;
 using Object = UnityEngine.Object;
@@ -193,55 +194,55 @@ namespace Data
                                 foundWeapon.ID = int.Parse(val);
                                 break;
                             case "Damage":
-                                foundWeapon.Damage = float.Parse(val.Replace(',', '.'));
+                                foundWeapon.Damage = float.Parse(val.Replace(',', '.'), CultureInfo.InvariantCulture);
                                 break;
                             case "BurstVolume":
                                 foundWeapon.BurstVolume = int.Parse(val);
                                 break;
                             case "Range":
-                                foundWeapon.Range = float.Parse(val.Replace(',', '.'));
+                                foundWeapon.Range = float.Parse(val.Replace(',', '.'), CultureInfo.InvariantCulture);
                                 break;
                             case "BulletSpeed":
-                                foundWeapon.BulletSpeed = float.Parse(val.Replace(',', '.'));
+                                foundWeapon.BulletSpeed = float.Parse(val.Replace(',', '.'), CultureInfo.InvariantCulture);
                                 break;
                             case "MinScatterAngle":
-                                foundWeapon.MinScatterAngle = float.Parse(val.Replace(',', '.'));
+                                foundWeapon.MinScatterAngle = float.Parse(val.Replace(',', '.'), CultureInfo.InvariantCulture);
                                 break;
                             case "MaxScatterAngle":
-                                foundWeapon.MaxScatterAngle = float.Parse(val.Replace(',', '.'));
+                                foundWeapon.MaxScatterAngle = float.Parse(val.Replace(',', '.'), CultureInfo.InvariantCulture);
                                 break;
                             case "ScatterSpeed":
-                                foundWeapon.ScatterSpeed = float.Parse(val.Replace(',', '.'));
+                                foundWeapon.ScatterSpeed = float.Parse(val.Replace(',', '.'), CultureInfo.InvariantCulture);
                                 break;
                             case "OneOff":
                                 foundWeapon.OneOff = val.Equals("true");
                                 break;
                             case "Reload":
-                                foundWeapon.Reload = float.Parse(val.Replace(',', '.'));
+                                foundWeapon.Reload = float.Parse(val.Replace(',', '.'), CultureInfo.InvariantCulture);
                                 break;
                             case "BurstDelay":
-                                foundWeapon.BurstDelay = float.Parse(val.Replace(',', '.'));
+                                foundWeapon.BurstDelay = float.Parse(val.Replace(',', '.'), CultureInfo.InvariantCulture);
                                 break;
                             case "AimDelay":
-                                foundWeapon.AimDelay = float.Parse(val.Replace(',', '.'));
+                                foundWeapon.AimDelay = float.Parse(val.Replace(',', '.'), CultureInfo.InvariantCulture);
                                 break;
                             case "ShotDuration":
-                                foundWeapon.ShotDuration = float.Parse(val.Replace(',', '.'));
+                                foundWeapon.ShotDuration = float.Parse(val.Replace(',', '.'), CultureInfo.InvariantCulture);
                                 break;
                             case "Aimable":
                                 foundWeapon.Aimable = val.Equals("true");
                                 break;
                             case "AffectTime":
-                                foundWeapon.AffectTime = float.Parse(val.Replace(',', '.'));
+                                foundWeapon.AffectTime = float.Parse(val.Replace(',', '.'), CultureInfo.InvariantCulture);
                                 break;
                             case "PlaceTime":
-                                foundWeapon.PlaceTime = float.Parse(val.Replace(',', '.'));
+                                foundWeapon.PlaceTime = float.Parse(val.Replace(',', '.'), CultureInfo.InvariantCulture);
                                 break;
                             case "InvisibleDelay":
-                                foundWeapon.InvisibleDelay = float.Parse(val.Replace(',', '.'));
+                                foundWeapon.InvisibleDelay = float.Parse(val.Replace(',', '.'), CultureInfo.InvariantCulture);
                                 break;
                             case "ArmorIgnore":
-                                foundWeapon.ArmorIgnore = float.Parse(val.Replace(',', '.'));
+                                foundWeapon.ArmorIgnore = float.Parse(val.Replace(',', '.'), CultureInfo.InvariantCulture);
                                 break;
                         }
                     }

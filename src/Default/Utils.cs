@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using Data;
 using UnityEngine;
 
@@ -103,7 +104,7 @@ namespace Default
             var result = new float[to - from];
             for (int i = from; i < to; i++)
             {
-                result[i - from] = float.Parse(data[i].Replace(',', '.'));
+                result[i - from] = float.Parse(data[i].Replace(',', '.'), CultureInfo.InvariantCulture);
             }
 
             return result;

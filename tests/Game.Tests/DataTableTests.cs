@@ -49,6 +49,11 @@ namespace Game.Tests
             Assert.Equal(2, Engine.Logs.Count(l => l.Contains("Unknown weapon id=")));
         }
 
+        [Theory]
+        [InlineData("de-DE")]
+        [InlineData("ru-RU")]
+        public void ParsersReadTheTablesAlikeInAnyCulture(string culture) => InCulture(culture, ParsersApplyTabSeparatedTables);
+
         // Shipped levels cost 500, 1000, 1500; past the table each costs 500 more.
         [Theory]
         [InlineData(2999, 3)]

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Reflection;
@@ -85,6 +86,14 @@ namespace Game.Tests
             Engine.StartScene(0);
             Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().buildIndex == 1, 1));
             return UnityEngine.Object.FindObjectOfType<DordevelPlugin>();
+        }
+
+        // Runs a test on a device whose culture is the given one (e.g. a comma as its decimal separator).
+        protected static void InCulture(string name, Action test)
+        {
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo(name);
+            try { test(); } finally { CultureInfo.CurrentCulture = culture; }
         }
 
         static List<(FieldInfo field, object value, object[] items)> launchState;

@@ -109,6 +109,11 @@ namespace Game.Tests
             Assert.Equal(new[] { 1.5f, 2f }, Utils.Parse(new[] { "0", "1,5", "2" }, 1));
         }
 
+        [Theory]
+        [InlineData("de-DE")]
+        [InlineData("ru-RU")]
+        public void UtilsParseAlikeInAnyCulture(string culture) => InCulture(culture, UtilsSortNormaliseSetLayersCopyAndParse);
+
         [Fact]
         public void MainThreadDispatcherRunsQueuedWorkOnTheNextUpdate()
         {

@@ -141,16 +141,12 @@ public class ElementAnimator : MonoBehaviour, IElementAnimator
         if (!_initialized) DetectIfScreenOnCanvas();
         _active = false;
 
-        if (ShowType == HideType || (IsMoveType(ShowType) && IsMoveType(HideType)))
-        {
-            if (_showCoroutine != null) StopCoroutine(_showCoroutine);
-        }
-
+        if (_showCoroutine != null) StopCoroutine(_showCoroutine);
         if (_hideCoroutine != null) StopCoroutine(_hideCoroutine);
 
         OnStartHide?.Invoke();
 
-        switch (HideType)
+        switch (gameObject.activeInHierarchy ? HideType : HideSideType.None)
         {
             case HideSideType.Alpha:
                 _hideCoroutine = StartCoroutine(AlphaCoroutine(0, false, () =>

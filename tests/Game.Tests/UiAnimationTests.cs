@@ -99,6 +99,21 @@ namespace Game.Tests
             Assert.Equal(-1080, rect.anchoredPosition.x);
         }
 
+        // Hidden while it still moves in: the fade-out ends it hidden, and the move's end shows nothing.
+        [Fact]
+        public void ElementAnimatorHiddenWhileShowingByAnotherTypeStaysHidden()
+        {
+            var window = Animator(Side.MoveTop, Side.Alpha);
+            window.Init(false);
+            window.InstantHide();
+            window.Show();
+            Engine.Run(0.4f);
+            window.Hide();
+            Engine.Run(0.5f);
+            Assert.False(window.gameObject.activeSelf);
+            Assert.Equal("startShow startHide hide", string.Join(" ", calls));
+        }
+
         ElementAnimator Animator(Side show, Side hide)
         {
             var go = new GameObject("Window", typeof(RectTransform));

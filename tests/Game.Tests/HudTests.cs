@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using Default;
 using Default.StaticBlur;
 using Game.Objects;
@@ -175,6 +176,15 @@ namespace Game.Tests
             screen.ReadPixels(new Rect(0, 0, 16, 16), 0, 0);
             Assert.InRange(screen.GetPixel(8, 8).r, 0.001f, 0.2f);
             Assert.True(screen.GetPixel(5, 8).r > 0);
+            // Each blur frees its copy of the screen.
+            int Textures() => ((System.Collections.IList)typeof(Engine).GetField("objects", BindingFlags.NonPublic | BindingFlags.Static)
+                .GetValue(null)).OfType<Texture2D>().Count();
+            var textures = Textures();
+            go.GetComponent<AutoStaticBlur>().UseBlur();
+            go.GetComponent<AutoStaticBlur>().UseBlur();
+            Engine.Step();
+            Engine.Step();
+            Assert.Equal(textures, Textures());
         }
     }
 }

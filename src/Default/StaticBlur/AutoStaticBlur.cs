@@ -108,6 +108,7 @@ namespace Default.StaticBlur
             blur.ReadPixels(new Rect(0, 0, Screen.width, Screen.height), 0, 0, false);
             blur.Apply();
             RenderImage(blur, renderTexture);
+            Destroy(blur);
             rawImage.texture = renderTexture;
         }
 

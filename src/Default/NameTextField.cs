@@ -58,7 +58,7 @@ namespace Default
             }
 
             textComponent.rectTransform.sizeDelta =
-                new Vector2(preferredWidth, textComponent.rectTransform.sizeDelta.y);
+                new Vector2(textComponent.preferredWidth, textComponent.rectTransform.sizeDelta.y);
         }
 
         void CheckTextComponent()

@@ -28,7 +28,7 @@ namespace Game.Tests
             var score = GameInfo.Instance.Score;
             Assert.True(score > 0);
             Assert.Equal(1, User.Current.UserInfo.Statistics.Get(UserInfo.StatisticsInfo.ParamType.GameOver));
-            var sent = Amplitude.Instance.Events.Last(e => e.Name == "game_started").Properties;
+            var sent = Amplitude.Instance.Events.Last(e => e.Name == "game_over").Properties;
             Assert.Equal(score, sent["score"]);
             Assert.Equal(GameInfo.Instance.GetDestroyed(Destroyable.ObjectType.Car).ToString(), Text("cars").text);
             Assert.Equal(score.ToString(), Text("Score").text);

@@ -51,7 +51,7 @@ namespace Game.UI
             AimAutoShoot aimAutoShoot = FindObjectOfType<AimAutoShoot>();
             float dragDistance = aimAutoShoot != null ? aimAutoShoot.DragDistance : 0;
 
-            DordevelLocator.getPlugin().SendEvent("game_started", new System.Collections.Generic.Dictionary<string, object>()
+            DordevelLocator.getPlugin().SendEvent("game_over", new System.Collections.Generic.Dictionary<string, object>()
             {
                 {"score", GameInfo.Instance.Score},
                 {"distance", GameInfo.Instance.PlayerTank.transform.position.z},

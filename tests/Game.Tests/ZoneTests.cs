@@ -106,6 +106,26 @@ namespace Game.Tests
             Assert.True(zone == null);
         }
 
+        // A target that dies after its zone expired or its affector ended reaches neither of them.
+        [Fact]
+        public void ZoneAndAffectorLetGoOfTheirTargetsWhenTheyEnd()
+        {
+            var tank = PlayGame();
+            var dummy = Target<Alive>(OffRoad);
+            var zone = Place(Zone<ZoneObject>(), dummy.transform.position, new Weapon { PlaceTime = 0.5f }, dummy);
+            var slow = Engine.CreateAsset("Slow").AddComponent<AffectorSpeed>();
+            Scenes.Set(slow, "speedMultiplier", 0.5f);
+            Object.Instantiate(slow, tank.transform).Init(tank, new Weapon { AffectTime = 0.5f }, null);
+
+            Engine.Run(1);
+            Assert.True(zone == null);
+            Assert.Null(tank.GetComponentInChildren<Affector>());
+            dummy.Hit(1000, null);
+            tank.Hit(10000, null);
+            Assert.Equal(1f, tank.ParamsManager[Stat.Speed]);
+            Assert.DoesNotContain(Engine.Logs, l => l.StartsWith("Coroutine couldn't be started"));
+        }
+
         [Fact]
         public void SpeedAndStunAffectTheTargetForTheWeaponsTime()
         {

@@ -70,6 +70,10 @@ namespace Game.Objects
         public override void Die(Destroyable from)
         {
             base.Die(from);
+            foreach (var target in targets)
+            {
+                target.OnDie.RemoveListener(OnTargetDie);
+            }
             Destroy(gameObject);
         }
 

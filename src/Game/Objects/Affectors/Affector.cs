@@ -15,6 +15,7 @@ namespace Game.Objects.Affectors {
         private ParticleSystem particles;
 
         private float endTime;
+        private UnityAction<Destroyable, Destroyable> onTargetDie;
 
         protected Destroyable Target {
             get;
@@ -55,7 +56,7 @@ namespace Game.Objects.Affectors {
                 transform.SetParent(target.transform, false);
             }
 
-            target.OnDie.AddListener((_, __) => {
+            target.OnDie.AddListener(onTargetDie = (_, __) => {
                 Stop();
             });
 
@@ -82,6 +83,7 @@ namespace Game.Objects.Affectors {
             }
 
             OnFinish.Invoke();
+            Target.OnDie.RemoveListener(onTargetDie);
 
             yield return new WaitUntil(() => ReadyToDestroy);
 

@@ -73,7 +73,7 @@ namespace Game.Tests
             Assert.Equal(1, wc.GetAmmo(Purpose.Basic));
         }
 
-        // A shot adds ScatterByShot in the controller and again in the gun; it decays at rest and grows while driving.
+        // A shot adds ScatterByShot once, through the gun's callback; it decays at rest and grows while driving.
         [Fact]
         public void ScatterGrowsByShotAndDrivingAndDecaysAtRest()
         {
@@ -83,9 +83,9 @@ namespace Game.Tests
             Engine.Run(1.2f);
             Assert.Equal(0, wc.GetScatter(Purpose.Basic));
             wc.Shoot(Purpose.Basic);
-            Assert.Equal(0.2f, wc.GetScatter(Purpose.Basic), 3);
-            Engine.Run(0.1f);
-            Assert.Equal(0.1f, wc.GetScatter(Purpose.Basic), 1);
+            Assert.Equal(0.1f, wc.GetScatter(Purpose.Basic), 3);
+            Engine.Run(0.05f);
+            Assert.Equal(0.05f, wc.GetScatter(Purpose.Basic), 2);
             tank.SetControl(Object.FindObjectOfType<TankMover>().GetMove);
             Engine.Run(0.5f);
             Assert.Equal(1, wc.GetScatter(Purpose.Basic));

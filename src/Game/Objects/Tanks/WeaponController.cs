@@ -211,7 +211,6 @@ public class WeaponController : MonoBehaviour
                     () => { AddScatter(tmpPurpose); });
                 weaponInfo.Cooldown = weaponInfo.Weapon.GetReload(ownerLevel) *
                                       tank.ParamsManager[TankInfo.TankStat.StatType.Reload];
-                weaponInfo.Scatter = Mathf.Min(1f, weaponInfo.Scatter + weaponInfo.Weapon.ScatterByShot);
 
                 if (!unlimitedAmmo)
                 {
@@ -248,7 +247,8 @@ public class WeaponController : MonoBehaviour
     {
         if (Weapons.TryGetValue(purpose, out var weaponInfo))
         {
-            return weaponInfo.Cooldown / weaponInfo.Weapon.GetReload(ownerLevel);
+            return weaponInfo.Cooldown / (weaponInfo.Weapon.GetReload(ownerLevel) *
+                                          tank.ParamsManager[TankInfo.TankStat.StatType.Reload]);
         }
 
         return 0f;

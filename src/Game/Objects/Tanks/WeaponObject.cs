@@ -137,7 +137,7 @@ public class WeaponObject : MonoBehaviour
 
     protected static Vector3 ScatterDirection(Vector3 direction, float angleY, float angleX)
     {
-        return Quaternion.Euler(0f, angleY, angleX) * direction;
+        return Quaternion.Euler(angleX, angleY, 0f) * direction;
     }
 
     protected class ShootParams

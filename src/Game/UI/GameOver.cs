@@ -128,11 +128,11 @@ namespace Game.UI
                     value => buildings.text = value.ToString("F0")));
             animation
                 .Join(DOVirtual.Float(0, tanksCount,
-                    Mathf.Min(0.5f + 2.5f * (buildingsCount / 20f), 3f),
+                    Mathf.Min(0.5f + 2.5f * (tanksCount / 20f), 3f),
                     value => tanks.text = value.ToString("F0")));
             animation
                 .Join(DOVirtual.Float(0, carsCount,
-                    Mathf.Min(0.5f + 2.5f * (buildingsCount / 20f), 3f),
+                    Mathf.Min(0.5f + 2.5f * (carsCount / 20f), 3f),
                     value => cars.text = value.ToString("F0")));
 
             animation.onComplete = ShowScore;

@@ -22,7 +22,7 @@ namespace Game.UI
         public void Show(int value, Vector3 position, ScoreGain scoreGain)
         {
             rectTransform = transform as RectTransform;
-            this.position = position + new Vector3(UnityEngine.Random.Range(-1, 1), UnityEngine.Random.Range(-1, 1), UnityEngine.Random.Range(-1, 1));
+            this.position = position + new Vector3(UnityEngine.Random.Range(-1f, 1f), UnityEngine.Random.Range(-1f, 1f), UnityEngine.Random.Range(-1f, 1f));
             this.scoreGain = scoreGain;
 
             // Needs rectTransform and scoreGain set above.

@@ -246,10 +246,10 @@ namespace Game.UI
                 targetUp = targetUp * -1;
             }
 
-            _cameraTransform.rotation = Quaternion.Slerp(_cameraTransform.rotation, Quaternion.LookRotation(_followTarget.forward, targetUp), (ZoomIsActive ? 20f : 10f) * _RETURN_DELAY * Time.fixedDeltaTime);
+            _cameraTransform.rotation = Quaternion.Slerp(_cameraTransform.rotation, Quaternion.LookRotation(_followTarget.forward, targetUp), (ZoomIsActive ? 20f : 10f) * _RETURN_DELAY * Time.unscaledDeltaTime);
             if (ZoomIsActive)
             {
-                _camera.transform.rotation = Quaternion.Slerp(_camera.transform.rotation, Quaternion.LookRotation(_tank.BinocularsTransform.forward, targetUp), 15f * Time.fixedDeltaTime);
+                _camera.transform.rotation = Quaternion.Slerp(_camera.transform.rotation, Quaternion.LookRotation(_tank.BinocularsTransform.forward, targetUp), 15f * Time.unscaledDeltaTime);
             }
         }
 

@@ -30,7 +30,7 @@ public class Explosion : MonoBehaviour
     {
         // Unity's overloaded null check is true for a destroyed object, so a delayed hide after
         // destruction is skipped.
-        if (gameObject != null)
+        if (this != null)
             gameObject.SetActive(false);
     }
 

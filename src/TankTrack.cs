@@ -73,6 +73,11 @@ public class TankTrack : MonoBehaviour
 		TrackMove(0f);
 	}
 
+	private void OnDestroy()
+	{
+		Destroy(_gsncMaterial);
+	}
+
 	private void FixedUpdate()
 	{
 		// Fields stay unset until Init has run.

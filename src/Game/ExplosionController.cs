@@ -95,7 +95,7 @@ public class ExplosionController : MonoBehaviour
                 }
 
                 var ridBody = target != null ? target.GetComponent<Rigidbody>() : hitInfos[i].collider.GetComponent<Rigidbody>();
-                if (ridBody != null) {
+                if (ridBody != null && !ridBodies.Contains(ridBody)) {
                     ridBodies.Add(ridBody);
                 }
             }

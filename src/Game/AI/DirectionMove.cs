@@ -88,7 +88,7 @@ namespace Game.AI {
                 transform.position += newDirection * speed * Time.deltaTime;
             }
             else {
-                rigidbody.AddForce(newDirection * speed * rigidbody.mass * acceleration * (1 - rigidbody.velocity.magnitude / speed) * Time.deltaTime);
+                rigidbody.AddForce(newDirection * rigidbody.mass * acceleration * (speed - rigidbody.velocity.magnitude) * Time.deltaTime);
             }
 
             Vector3 newLookDirection;

@@ -12,11 +12,11 @@ namespace Dordevel
         public abstract void GetStatus();
         public abstract void SessionStart(Dictionary<string, object> dict);
         public abstract void SetUserProperties(Dictionary<string, object> dict);
-        public abstract void SendEvent(string p1);
-        public abstract void SendEvent(string p1, Dictionary<string, object> properties);
-        public abstract void SendEvent(string p1, string p2);
-        public abstract void SendEvent(string p1, string p2, string p3);
-        public abstract void SendEvent(string p1, string p2, string p3, string p4);
-        public abstract void SendEvent(string p1, string p2, string p3, string p4, string p5);
+        public abstract void SendEvent(string name);
+        public abstract void SendEvent(string name, Dictionary<string, object> properties);
+        public abstract void SendEvent(string name, string parameter1);
+        public abstract void SendEvent(string name, string parameter1, string parameter2);
+        public abstract void SendEvent(string name, string parameter1, string parameter2, string parameter3);
+        public abstract void SendEvent(string name, string parameter1, string parameter2, string parameter3, string parameter4);
     }
 }

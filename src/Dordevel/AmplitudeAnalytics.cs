@@ -39,51 +39,51 @@ public class AmplitudeAnalytics : AbstractAnalytics
         SendEvent("Session_Start", dict);
     }
 
-    public override void SendEvent(string p1)
+    public override void SendEvent(string name)
     {
-        Amplitude.Instance.logEvent(p1);
+        Amplitude.Instance.logEvent(name);
     }
 
-    public override void SendEvent(string p1, Dictionary<string, object> properties)
+    public override void SendEvent(string name, Dictionary<string, object> properties)
     {
-        Amplitude.Instance.logEvent(p1, properties);
+        Amplitude.Instance.logEvent(name, properties);
     }
 
-    public override void SendEvent(string p1, string p2)
+    public override void SendEvent(string name, string parameter1)
     {
-        Amplitude.Instance.logEvent(p1, new Dictionary<string, object>()
+        Amplitude.Instance.logEvent(name, new Dictionary<string, object>()
         {
-            {"parameter 1", p2},
+            {"parameter 1", parameter1},
         });
     }
 
-    public override void SendEvent(string p1, string p2, string p3)
+    public override void SendEvent(string name, string parameter1, string parameter2)
     {
-        Amplitude.Instance.logEvent(p1, new Dictionary<string, object>()
+        Amplitude.Instance.logEvent(name, new Dictionary<string, object>()
         {
-            {"parameter 1", p2},
-            {"parameter 2", p3}
+            {"parameter 1", parameter1},
+            {"parameter 2", parameter2}
         });
     }
 
-    public override void SendEvent(string p1, string p2, string p3, string p4)
+    public override void SendEvent(string name, string parameter1, string parameter2, string parameter3)
     {
-        Amplitude.Instance.logEvent(p1, new Dictionary<string, object>()
+        Amplitude.Instance.logEvent(name, new Dictionary<string, object>()
         {
-            {"parameter 1", p2},
-            {"parameter 2", p3},
-            {"parameter 3", p4}
+            {"parameter 1", parameter1},
+            {"parameter 2", parameter2},
+            {"parameter 3", parameter3}
         });
     }
 
-    public override void SendEvent(string p1, string p2, string p3, string p4, string p5)
+    public override void SendEvent(string name, string parameter1, string parameter2, string parameter3, string parameter4)
     {
-        Amplitude.Instance.logEvent(p1, new Dictionary<string, object>()
+        Amplitude.Instance.logEvent(name, new Dictionary<string, object>()
         {
-            {"parameter 1", p2},
-            {"parameter 2", p3},
-            {"parameter 3", p4},
-            {"parameter 4", p5},
+            {"parameter 1", parameter1},
+            {"parameter 2", parameter2},
+            {"parameter 3", parameter3},
+            {"parameter 4", parameter4},
         });
     }
 }

@@ -74,97 +74,97 @@ public class AnalyticsManager:MonoBehaviour, IAnalyticsManager
         }
     }
 
-    public void SendEvent(string p1, AnalyticsNetwork targetNetwork = AnalyticsNetwork.Amplitude)
+    public void SendEvent(string name, AnalyticsNetwork targetNetwork = AnalyticsNetwork.Amplitude)
     {
         foreach (var analytics in analyticsNetworksWrappers)
         {
             if (analytics.type == targetNetwork)
             {
-                analytics.SendEvent(p1);
+                analytics.SendEvent(name);
             }
         }
     }
 
-    public void SendEvent(string p1, params AnalyticsNetwork[] targetNetworks)
+    public void SendEvent(string name, params AnalyticsNetwork[] targetNetworks)
     {
         foreach (var netw in targetNetworks)
         {
-            SendEvent(p1, netw);
+            SendEvent(name, netw);
         }
     }
 
-    public void SendEvent(string p1, string p2, AnalyticsNetwork targetNetwork = AnalyticsNetwork.Amplitude)
+    public void SendEvent(string name, string parameter1, AnalyticsNetwork targetNetwork = AnalyticsNetwork.Amplitude)
     {
         foreach (var analytics in analyticsNetworksWrappers)
         {
             if (analytics.type == targetNetwork)
             {
-                analytics.SendEvent(p1, p2);
+                analytics.SendEvent(name, parameter1);
             }
         }
     }
 
-    public void SendEvent(string p1, string p2, params AnalyticsNetwork[] targetNetworks)
+    public void SendEvent(string name, string parameter1, params AnalyticsNetwork[] targetNetworks)
     {
         foreach (var netw in targetNetworks)
         {
-            SendEvent(p1, p2, netw);
+            SendEvent(name, parameter1, netw);
         }
     }
 
-    public void SendEvent(string p1, string p2, string p3, AnalyticsNetwork targetNetwork = AnalyticsNetwork.Amplitude)
+    public void SendEvent(string name, string parameter1, string parameter2, AnalyticsNetwork targetNetwork = AnalyticsNetwork.Amplitude)
     {
         foreach (var analytics in analyticsNetworksWrappers)
         {
             if (analytics.type == targetNetwork)
             {
-                analytics.SendEvent(p1, p2, p3);
+                analytics.SendEvent(name, parameter1, parameter2);
             }
         }
     }
 
-    public void SendEvent(string p1, string p2, string p3, params AnalyticsNetwork[] targetNetworks)
+    public void SendEvent(string name, string parameter1, string parameter2, params AnalyticsNetwork[] targetNetworks)
     {
         foreach (var netw in targetNetworks)
         {
-            SendEvent(p1, p2, p3, netw);
+            SendEvent(name, parameter1, parameter2, netw);
         }
     }
 
-    public void SendEvent(string p1, string p2, string p3, string p4, AnalyticsNetwork targetNetwork = AnalyticsNetwork.Amplitude)
+    public void SendEvent(string name, string parameter1, string parameter2, string parameter3, AnalyticsNetwork targetNetwork = AnalyticsNetwork.Amplitude)
     {
         foreach (var analytics in analyticsNetworksWrappers)
         {
             if (analytics.type == targetNetwork)
             {
-                analytics.SendEvent(p1, p2, p3, p4);
+                analytics.SendEvent(name, parameter1, parameter2, parameter3);
             }
         }
     }
 
-    public void SendEvent(string p1, string p2, string p3, string p4, params AnalyticsNetwork[] targetNetworks)
+    public void SendEvent(string name, string parameter1, string parameter2, string parameter3, params AnalyticsNetwork[] targetNetworks)
     {
         foreach (var netw in targetNetworks)
         {
-            SendEvent(p1, p2, p3, p4, netw);
+            SendEvent(name, parameter1, parameter2, parameter3, netw);
         }
     }
 
-    public void SendEvent(string p1, string p2, string p3, string p4, string p5, AnalyticsNetwork targetNetwork = AnalyticsNetwork.Amplitude)
+    public void SendEvent(string name, string parameter1, string parameter2, string parameter3, string parameter4, AnalyticsNetwork targetNetwork = AnalyticsNetwork.Amplitude)
     {
         foreach (var analytics in analyticsNetworksWrappers)
         {
             if (analytics.type == targetNetwork) {
-                analytics.SendEvent(p1, p2, p3, p4, p5);
+                analytics.SendEvent(name, parameter1, parameter2, parameter3, parameter4);
             }
         }
     }
 
-    public void SendEvent(string p1, string p2, string p3, string p4, string p5, params AnalyticsNetwork[] targetNetworks)
+    public void SendEvent(string name, string parameter1, string parameter2, string parameter3, string parameter4, params AnalyticsNetwork[] targetNetworks)
     {
         foreach (var netw in targetNetworks)
         {
-            SendEvent(p1, p2, p3, p4, p5, netw);
+            SendEvent(name, parameter1, parameter2, parameter3, parameter4, netw);
         }
     }
 

@@ -138,29 +138,29 @@ namespace Dordevel
             return sdk.CallStatic<string>("getUser");
         }
    
-        public void SendEvent(String p1)
+        public void SendEvent(String name)
         {
-            sdk.CallStatic("logEvent",p1);
+            sdk.CallStatic("logEvent",name);
         }
 
-        public void SendEvent(String p1, String p2)
+        public void SendEvent(String name, String parameter1)
         {
-            sdk.CallStatic("logEvent",p1, p2);
+            sdk.CallStatic("logEvent",name, parameter1);
         }
 
-        public void SendEvent(String p1, String p2, string p3)
+        public void SendEvent(String name, String parameter1, string parameter2)
         {
-            sdk.CallStatic("logEvent",p1, p2, p3);
+            sdk.CallStatic("logEvent",name, parameter1, parameter2);
         }
 
-        public void SendEvent(String p1, String p2, String p3, String p4)
+        public void SendEvent(String name, String parameter1, String parameter2, String parameter3)
         {
-            sdk.CallStatic("logEvent",p1, p2, p3, p4);
+            sdk.CallStatic("logEvent",name, parameter1, parameter2, parameter3);
         }
 
-        public void SendEvent(String p1, String p2, String p3, String p4, String p5)
+        public void SendEvent(String name, String parameter1, String parameter2, String parameter3, String parameter4)
         {
-            sdk.CallStatic("logEvent",p1, p2, p3, p4, p5);
+            sdk.CallStatic("logEvent",name, parameter1, parameter2, parameter3, parameter4);
         }
     }
 }

@@ -24,12 +24,12 @@ namespace Dordevel
         public override void SetUserProperties(Dictionary<string, object> dict) { }
         public override void SessionStart(Dictionary<string, object> dict) { }
 
-        public override void SendEvent(string p1)
+        public override void SendEvent(string name)
         {
-            _dordevelAdsObject.SendEvent(p1);
+            _dordevelAdsObject.SendEvent(name);
         }
 
-        public override void SendEvent(string p1, Dictionary<string, object> properties)
+        public override void SendEvent(string name, Dictionary<string, object> properties)
         {
             var parameters = string.Empty;
             if (properties.Count > 0)
@@ -42,27 +42,27 @@ namespace Dordevel
                     parameters += "; ";
                 }
             }
-            SendEvent(p1, parameters);
+            SendEvent(name, parameters);
         }
 
-        public override void SendEvent(string p1, string p2)
+        public override void SendEvent(string name, string parameter1)
         {
-            _dordevelAdsObject.SendEvent(p1, p2);
+            _dordevelAdsObject.SendEvent(name, parameter1);
         }
 
-        public override void SendEvent(string p1, string p2, string p3)
+        public override void SendEvent(string name, string parameter1, string parameter2)
         {
-            _dordevelAdsObject.SendEvent(p1, p2, p3);
+            _dordevelAdsObject.SendEvent(name, parameter1, parameter2);
         }
 
-        public override void SendEvent(string p1, string p2, string p3, string p4)
+        public override void SendEvent(string name, string parameter1, string parameter2, string parameter3)
         {
-            _dordevelAdsObject.SendEvent(p1, p2, p3, p4);
+            _dordevelAdsObject.SendEvent(name, parameter1, parameter2, parameter3);
         }
 
-        public override void SendEvent(string p1, string p2, string p3, string p4, string p5)
+        public override void SendEvent(string name, string parameter1, string parameter2, string parameter3, string parameter4)
         {
-            _dordevelAdsObject.SendEvent(p1, p2, p3, p4, p5);
+            _dordevelAdsObject.SendEvent(name, parameter1, parameter2, parameter3, parameter4);
         }
     }
 }

@@ -294,54 +294,54 @@ namespace Dordevel
             
         }
 
-        public void SendEvent(string p1, AnalyticsNetwork targetNetwork = AnalyticsNetwork.Amplitude)
+        public void SendEvent(string name, AnalyticsNetwork targetNetwork = AnalyticsNetwork.Amplitude)
         {
-            _analyticsManager.SendEvent(p1, targetNetwork);
+            _analyticsManager.SendEvent(name, targetNetwork);
         }
 
-        public void SendEvent(string p1, params AnalyticsNetwork[] targetNetworks)
+        public void SendEvent(string name, params AnalyticsNetwork[] targetNetworks)
         {
-            _analyticsManager.SendEvent(p1, targetNetworks);
+            _analyticsManager.SendEvent(name, targetNetworks);
         }
 
-        public void SendEvent(string p1, string p2, AnalyticsNetwork targetNetwork = AnalyticsNetwork.Amplitude)
+        public void SendEvent(string name, string parameter1, AnalyticsNetwork targetNetwork = AnalyticsNetwork.Amplitude)
         {
-            _analyticsManager.SendEvent(p1, p2, targetNetwork);
+            _analyticsManager.SendEvent(name, parameter1, targetNetwork);
         }
 
-        public void SendEvent(string p1, string p2, params AnalyticsNetwork[] targetNetworks)
+        public void SendEvent(string name, string parameter1, params AnalyticsNetwork[] targetNetworks)
         {
-            _analyticsManager.SendEvent(p1, p2, targetNetworks);
+            _analyticsManager.SendEvent(name, parameter1, targetNetworks);
         }
         
-        public void SendEvent(string p1, string p2, string p3, AnalyticsNetwork targetNetwork = AnalyticsNetwork.Amplitude)
+        public void SendEvent(string name, string parameter1, string parameter2, AnalyticsNetwork targetNetwork = AnalyticsNetwork.Amplitude)
         {
-            _analyticsManager.SendEvent(p1, p2, p3, targetNetwork);
+            _analyticsManager.SendEvent(name, parameter1, parameter2, targetNetwork);
         }
 
-        public void SendEvent(string p1, string p2, string p3, params AnalyticsNetwork[] targetNetworks)
+        public void SendEvent(string name, string parameter1, string parameter2, params AnalyticsNetwork[] targetNetworks)
         {
-            _analyticsManager.SendEvent(p1, p2, p3, targetNetworks);
+            _analyticsManager.SendEvent(name, parameter1, parameter2, targetNetworks);
         }
         
-        public void SendEvent(string p1, string p2, string p3, string p4, AnalyticsNetwork targetNetwork = AnalyticsNetwork.Amplitude)
+        public void SendEvent(string name, string parameter1, string parameter2, string parameter3, AnalyticsNetwork targetNetwork = AnalyticsNetwork.Amplitude)
         {
-            _analyticsManager.SendEvent(p1, p2, p3, p4, targetNetwork);
+            _analyticsManager.SendEvent(name, parameter1, parameter2, parameter3, targetNetwork);
         }
 
-        public void SendEvent(string p1, string p2, string p3, string p4, params AnalyticsNetwork[] targetNetworks)
+        public void SendEvent(string name, string parameter1, string parameter2, string parameter3, params AnalyticsNetwork[] targetNetworks)
         {
-            _analyticsManager.SendEvent(p1, p2, p3, p4, targetNetworks);
+            _analyticsManager.SendEvent(name, parameter1, parameter2, parameter3, targetNetworks);
         }
         
-        public void SendEvent(string p1, string p2, string p3, string p4, string p5, AnalyticsNetwork targetNetwork = AnalyticsNetwork.Amplitude)
+        public void SendEvent(string name, string parameter1, string parameter2, string parameter3, string parameter4, AnalyticsNetwork targetNetwork = AnalyticsNetwork.Amplitude)
         {
-            _analyticsManager.SendEvent(p1, p2, p3, p4, p5, targetNetwork);
+            _analyticsManager.SendEvent(name, parameter1, parameter2, parameter3, parameter4, targetNetwork);
         }
 
-        public void SendEvent(string p1, string p2, string p3, string p4, string p5, params AnalyticsNetwork[] targetNetworks)
+        public void SendEvent(string name, string parameter1, string parameter2, string parameter3, string parameter4, params AnalyticsNetwork[] targetNetworks)
         {
-            _analyticsManager.SendEvent(p1, p2, p3, p4, p5, targetNetworks);
+            _analyticsManager.SendEvent(name, parameter1, parameter2, parameter3, parameter4, targetNetworks);
         }
 
         public void SendEventIfAppLegal(string name, Dictionary<string, object> dict)

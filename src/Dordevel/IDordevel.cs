@@ -9,7 +9,7 @@ namespace Dordevel
         void ExecuteWithDelay(float seconds, Action action);
         void SendSessionStart(Dictionary<string, object> dict);
         void setUserProperties(Dictionary<string, object> dict);
-        void SendEvent(string p1, AnalyticsNetwork targetNetwork = AnalyticsNetwork.Amplitude);
+        void SendEvent(string name, AnalyticsNetwork targetNetwork = AnalyticsNetwork.Amplitude);
         void SendEvent(string name, Dictionary<string, object> dict, AnalyticsNetwork targetNetwork = AnalyticsNetwork.Amplitude);
         void SendEventLevelReached(int levelIndex);
         void ShowInterstitial();

@@ -59,11 +59,11 @@ namespace com.dordevel.sdk
             return user ?? (user = Guid.NewGuid().ToString("N"));
         }
 
-        public static void logEvent(string p1) => Log(p1);
-        public static void logEvent(string p1, string p2) => Log(p1, p2);
-        public static void logEvent(string p1, string p2, string p3) => Log(p1, p2, p3);
-        public static void logEvent(string p1, string p2, string p3, string p4) => Log(p1, p2, p3, p4);
-        public static void logEvent(string p1, string p2, string p3, string p4, string p5) => Log(p1, p2, p3, p4, p5);
+        public static void logEvent(string name) => Log(name);
+        public static void logEvent(string name, string parameter1) => Log(name, parameter1);
+        public static void logEvent(string name, string parameter1, string parameter2) => Log(name, parameter1, parameter2);
+        public static void logEvent(string name, string parameter1, string parameter2, string parameter3) => Log(name, parameter1, parameter2, parameter3);
+        public static void logEvent(string name, string parameter1, string parameter2, string parameter3, string parameter4) => Log(name, parameter1, parameter2, parameter3, parameter4);
 
         static void Log(params string[] parameters)
         {

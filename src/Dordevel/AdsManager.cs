@@ -102,12 +102,12 @@ namespace Dordevel
       void initDordevelAds()
       {
          var plugin = UnityEngine.Object.FindObjectOfType<DordevelPlugin>();
-         var dordevelPlugin = plugin != null ? plugin.gameObject : null;
-         if (dordevelPlugin != null)
+         var pluginObject = plugin != null ? plugin.gameObject : null;
+         if (pluginObject != null)
          {
-            _dordevelAds = dordevelPlugin.GetComponent<DordevelAds>();
+            _dordevelAds = pluginObject.GetComponent<DordevelAds>();
             if (_dordevelAds == null)
-               _dordevelAds = dordevelPlugin.AddComponent<DordevelAds>();
+               _dordevelAds = pluginObject.AddComponent<DordevelAds>();
          }
       }
 

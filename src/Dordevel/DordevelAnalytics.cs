@@ -36,9 +36,9 @@ namespace Dordevel
             {
                 foreach(var key in properties.Keys)
                 {
-                    object p = null;
-                    properties.TryGetValue(key, out p);
-                    parameters += key + ": " + (p == null ? "" : p.ToString());
+                    object value = null;
+                    properties.TryGetValue(key, out value);
+                    parameters += key + ": " + (value == null ? "" : value.ToString());
                     parameters += "; ";
                 }
             }

@@ -44,7 +44,7 @@ namespace Dordevel
                 }
                 MoPubAndroid.InitializeSdk(config);
 
-                MoPubManager.OnSdkInitializedEvent += (string s) =>
+                MoPubManager.OnSdkInitializedEvent += (string adUnit) =>
                 {
                     if (isInterstitialEnabled)
                     {

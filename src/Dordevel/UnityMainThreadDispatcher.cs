@@ -42,9 +42,9 @@ namespace Dordevel
 			Enqueue(ActionWrapper(action));
 		}
 
-		System.Collections.IEnumerator ActionWrapper(Action a)
+		System.Collections.IEnumerator ActionWrapper(Action action)
 		{
-			a();
+			action();
 			yield return null;
 		}
 

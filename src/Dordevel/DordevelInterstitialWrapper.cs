@@ -33,9 +33,7 @@ namespace Dordevel
 
         public DordevelInterstitialWrapper(List<AdNetwork> networksQueue)
         {
-            var networks = networksQueue;
-            
-            foreach (var network in networks)
+            foreach (var network in networksQueue)
             {
                 if (!networkWrappers.ContainsKey(network))
                 {

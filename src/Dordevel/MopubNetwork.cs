@@ -16,7 +16,7 @@ namespace Dordevel
         private String rewardedAdUnit;
         private bool isInterstitialLoading;
         private bool isRewardedLoading;
-        private int lastTimeAdShown;
+        private int lastShownAdKind;
         private bool isInited;
         private void Init(string adUnityToInit)
         {
@@ -161,7 +161,7 @@ namespace Dordevel
         public void ShowInterstitial()
         {
             Debug.Log(GetType().Name + " interstitial show...");
-            lastTimeAdShown = 1;
+            lastShownAdKind = 1;
             MoPubAndroid.ShowInterstitialAd(interstitialAdUnit);
         }
 
@@ -286,7 +286,7 @@ namespace Dordevel
         public void ShowRewarded()
         {
             Debug.Log(GetType().Name + " rewarded show...");
-            lastTimeAdShown = 2;
+            lastShownAdKind = 2;
             MoPubAndroid.ShowRewardedVideo(rewardedAdUnit);
         }
 
@@ -297,17 +297,17 @@ namespace Dordevel
 
         public void OnApplicationFocus()
         {
-            Debug.Log("OnApplicationFocus " + lastTimeAdShown);
-            if (lastTimeAdShown == 2)
+            Debug.Log("OnApplicationFocus " + lastShownAdKind);
+            if (lastShownAdKind == 2)
             {
                 DordevelLocator.getPlugin().ExecuteWithDelay(0.5f,LoadRewarded);
             } 
-            else if (lastTimeAdShown == 1)
+            else if (lastShownAdKind == 1)
             {
                 DordevelLocator.getPlugin().ExecuteWithDelay(0.5f,LoadInterstitial);
             }
 
-            lastTimeAdShown = 0;
+            lastShownAdKind = 0;
         }
     }
 }

@@ -144,8 +144,8 @@ public class WeaponController : MonoBehaviour
         float velocity01 = velocity.magnitude / tank.Physics.MaxSpeed;
         float angularVelocity01 = angularVelocity.magnitude / tank.Physics.MaxRotateSpeed;
 
-        float linear = velocity01 * velocity01 * 4f;
-        float angular = angularVelocity01 * angularVelocity01 * 6f;
+        float linear = velocity01 * velocity01 * Constants.SCATTER_GAIN_MOVE;
+        float angular = angularVelocity01 * angularVelocity01 * Constants.SCATTER_GAIN_ROTATE;
 
         float scatterModificator = (linear + angular) * Time.deltaTime;
 

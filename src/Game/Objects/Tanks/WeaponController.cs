@@ -206,9 +206,8 @@ public class WeaponController : MonoBehaviour
         {
             if (weaponInfo.Cooldown <= 0f && (unlimitedAmmo || weaponInfo.Ammo > 0))
             {
-                var tmpPurpose = purpose;
-                weaponInfo.WeaponObject.Shoot(tank, tank.Team, () => { return GetScatterAngle(tmpPurpose); },
-                    () => { AddScatter(tmpPurpose); });
+                weaponInfo.WeaponObject.Shoot(tank, tank.Team, () => { return GetScatterAngle(purpose); },
+                    () => { AddScatter(purpose); });
                 weaponInfo.Cooldown = weaponInfo.Weapon.GetReload(ownerLevel) *
                                       tank.ParamsManager[TankInfo.TankStat.StatType.Reload];
 

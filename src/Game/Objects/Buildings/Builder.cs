@@ -31,7 +31,7 @@ public class Builder : MonoBehaviour
                 Part part;
                 if (renderer.GetComponent<Destroyable>() == null)
                 {
-                    part = renderer.gameObject.AddComponent<Part>() as Part;
+                    part = renderer.gameObject.AddComponent<Part>();
                     part.SetMaxHealth(10f);
                 }
 

@@ -45,7 +45,7 @@ public class Building : MonoBehaviour
             }
         }
 
-        if ((float) aliveCount < (float) parts.Length * 0.5f)
+        if (aliveCount < parts.Length * 0.5f)
         {
             Die();
         }

@@ -63,7 +63,7 @@ namespace Game.AI {
                 yAxisRotate.localEulerAngles -= turnAngles;
             }
 
-            var prevAngles1 = xAxisRotate.localEulerAngles.NormolizedAngle();
+            var xAxisPrevAngles = xAxisRotate.localEulerAngles.NormolizedAngle();
 
             xAxisRotate.rotation = Quaternion.RotateTowards(
                  xAxisRotate.rotation,
@@ -71,16 +71,16 @@ namespace Game.AI {
                  weaponPlace.RotateSpeed.y * 3
                  );
 
-            var turnAngles1 = xAxisRotate.localEulerAngles.NormolizedAngle() - prevAngles1;
-            multiple = Mathf.Abs(turnAngles1.x) / weaponPlace.RotateSpeed.y;
+            var xAxisTurnAngles = xAxisRotate.localEulerAngles.NormolizedAngle() - xAxisPrevAngles;
+            multiple = Mathf.Abs(xAxisTurnAngles.x) / weaponPlace.RotateSpeed.y;
             if (multiple > 1) {
-                turnAngles1.x -= turnAngles1.x / multiple;
+                xAxisTurnAngles.x -= xAxisTurnAngles.x / multiple;
             }
             else {
-                turnAngles1.x = 0;
+                xAxisTurnAngles.x = 0;
             }
 
-            xAxisRotate.localEulerAngles -= turnAngles1;
+            xAxisRotate.localEulerAngles -= xAxisTurnAngles;
 
             var clampAngle = xAxisRotate.localEulerAngles.NormolizedAngle();
             if (clampAngle.x > weaponPlace.MaxAngle.y) {

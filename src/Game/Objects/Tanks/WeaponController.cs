@@ -308,20 +308,20 @@ public class WeaponController : MonoBehaviour
         var gun = weaponInfo.WeaponObject.transform;
 
         // gun vertical turn
-        var normalAngle2 = gun.localEulerAngles.NormolizedAngle();
+        var gunNormalAngle = gun.localEulerAngles.NormolizedAngle();
         gun.rotation = Quaternion.RotateTowards(
             gun.rotation,
             Quaternion.LookRotation(
                 targetPoint + (gun.position - weaponInfo.WeaponObject.ShootPoint.position) - gun.position,
                 head.up),
             weaponInfo.Place.RotateSpeed.y * 3f);
-        var turn2 = gun.localEulerAngles.NormolizedAngle() - normalAngle2;
-        localTurn = Mathf.Abs(turn2.x) / weaponInfo.Place.RotateSpeed.y;
+        var gunTurn = gun.localEulerAngles.NormolizedAngle() - gunNormalAngle;
+        localTurn = Mathf.Abs(gunTurn.x) / weaponInfo.Place.RotateSpeed.y;
         if (localTurn > 1f)
-            turn2.x -= turn2.x / localTurn;
+            gunTurn.x -= gunTurn.x / localTurn;
         else
-            turn2.x = 0f;
-        gun.localEulerAngles -= turn2;
+            gunTurn.x = 0f;
+        gun.localEulerAngles -= gunTurn;
 
         var angle = gun.localEulerAngles.NormolizedAngle();
         if (angle.x > weaponInfo.Place.MaxAngle.y)

@@ -76,9 +76,9 @@ public class BulletBase : MonoBehaviour
 
 				var targetObj = overlaps[i].GetComponent<Destroyable>();
 				if (targetObj == null) {
-					var c = overlaps[i].GetComponent<DestroyableObjectCollider>();
-					if (c) {
-						targetObj = c.Object;
+					var destroyableCollider = overlaps[i].GetComponent<DestroyableObjectCollider>();
+					if (destroyableCollider) {
+						targetObj = destroyableCollider.Object;
 					}
 				}
 				if (targetObj == null || targetObj == @params.Sender) {
@@ -155,9 +155,9 @@ public class BulletBase : MonoBehaviour
     protected bool ColliderToTarget(Collider collider, out Destroyable target) {
         target = collider.GetComponent<Destroyable>();
         if (target == null) {
-            var c = collider.GetComponent<DestroyableObjectCollider>();
-            if (c) {
-                target = c.Object;
+            var destroyableCollider = collider.GetComponent<DestroyableObjectCollider>();
+            if (destroyableCollider) {
+                target = destroyableCollider.Object;
             }
         }
 

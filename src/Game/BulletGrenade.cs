@@ -53,19 +53,19 @@ public class BulletGrenade : BulletBase
             return;
         }
 
-        var obj = collision.gameObject.GetComponent<Destroyable>();
-        if (obj == null) {
-            var c = collision.gameObject.GetComponent<DestroyableObjectCollider>();
-            if (c) {
-                obj = c.Object;
+        var destroyable = collision.gameObject.GetComponent<Destroyable>();
+        if (destroyable == null) {
+            var destroyableCollider = collision.gameObject.GetComponent<DestroyableObjectCollider>();
+            if (destroyableCollider) {
+                destroyable = destroyableCollider.Object;
             }
         }
 
-        if(obj == null || obj != @params.Sender) {
+        if(destroyable == null || destroyable != @params.Sender) {
             bouncesCount++;
         }
 
-        if (bouncesCount > bouncesToExplode || (obj && (@params.Team == -1 || @params.Team != obj.Team)))
+        if (bouncesCount > bouncesToExplode || (destroyable && (@params.Team == -1 || @params.Team != destroyable.Team)))
         {
             Explode();
         }
@@ -76,8 +76,8 @@ public class BulletGrenade : BulletBase
 		CancelInvoke();
 
 		if (damageObject) {
-			var z = Instantiate(damageObject, transform.position, Quaternion.identity);
-			z.Init(transform.position, Vector3.zero, @params.Weapon, @params.Sender);
+			var zone = Instantiate(damageObject, transform.position, Quaternion.identity);
+			zone.Init(transform.position, Vector3.zero, @params.Weapon, @params.Sender);
 
 			Hit(null, transform.position);
 
@@ -95,8 +95,8 @@ public class BulletGrenade : BulletBase
 
 							targetObj.Hit(@params.Damage, @params.Sender);
 							if (affectorPrefab) {
-								var a = Instantiate(affectorPrefab, targetObj.transform);
-								a.Init(targetObj, @params.Weapon, @params.Sender);
+								var affector = Instantiate(affectorPrefab, targetObj.transform);
+								affector.Init(targetObj, @params.Weapon, @params.Sender);
 							}
 						}
 					}

@@ -34,12 +34,12 @@ namespace Game.Objects
 
             for (var i = 0; i < explosionParts.Length; i++)
             {
-                var r = explosionParts[i].GetComponent<Rigidbody>();
-                if (r != null)
+                var partRigid = explosionParts[i].GetComponent<Rigidbody>();
+                if (partRigid != null)
                 {
-                    r.velocity = Vector3.zero;
-                    r.angularVelocity = Vector3.zero;
-                    Destroy(r);
+                    partRigid.velocity = Vector3.zero;
+                    partRigid.angularVelocity = Vector3.zero;
+                    Destroy(partRigid);
                 }
 
                 explosionParts[i].transform.localPosition = baseValues[explosionParts[i]].Key;
@@ -99,16 +99,16 @@ namespace Game.Objects
             for (var i = 0; i < explosionParts.Length; i++)
             {
                 if (Random.value > partsDropChance) continue;
-                var r = explosionParts[i].GetComponent<Rigidbody>();
-                if (r == null)
+                var partRigid = explosionParts[i].GetComponent<Rigidbody>();
+                if (partRigid == null)
                 {
-                    r = explosionParts[i].AddComponent<Rigidbody>();
-                    r.mass = 50;
+                    partRigid = explosionParts[i].AddComponent<Rigidbody>();
+                    partRigid.mass = 50;
                 }
 
-                if (rootRigid != null) r.velocity = rootRigid.velocity;
-                r.useGravity = true;
-                r.AddExplosionForce(explosionForce, transform.position, explosionForce * 0.00003f);
+                if (rootRigid != null) partRigid.velocity = rootRigid.velocity;
+                partRigid.useGravity = true;
+                partRigid.AddExplosionForce(explosionForce, transform.position, explosionForce * 0.00003f);
             }
         }
 

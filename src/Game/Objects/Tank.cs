@@ -106,9 +106,9 @@ namespace Game.Objects
         {
             if (!isActive) return;
 
-            var obj = collider.GetComponent<Destroyable>();
+            var destroyable = collider.GetComponent<Destroyable>();
 
-            if (obj != null) obj.Hit(1, this);
+            if (destroyable != null) destroyable.Hit(1, this);
         }
 
         protected void OnTriggerExit(Collider collider)

@@ -9,8 +9,8 @@ public class ZoneWeaponObject : WeaponObject
 
     protected override void DoShoot(ShootParams shootParams, int shotIndex)
     {
-        var obj = Instantiate(damageObject);
-        obj.Init(ShootPoint.position, ShootPoint.eulerAngles, Weapon, shootParams.sender);
+        var zone = Instantiate(damageObject);
+        zone.Init(ShootPoint.position, ShootPoint.eulerAngles, Weapon, shootParams.sender);
     }
 }
 }

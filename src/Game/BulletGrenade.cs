@@ -83,14 +83,14 @@ public class BulletGrenade : BulletBase
 
 		} else {
 
-			var bounds = Physics.OverlapSphere(transform.position, explosionRadius, 1537);
+			var overlaps = Physics.OverlapSphere(transform.position, explosionRadius, 1537);
 
-			for (var i = 0; i < bounds.Length; i++) {
+			for (var i = 0; i < overlaps.Length; i++) {
 
 				RaycastHit hitResult;
 				Destroyable targetObj;
-				if (Physics.Raycast(transform.position, bounds[i].ClosestPoint(transform.position) - transform.position, out hitResult, explosionRadius, 1537) && hitResult.collider == bounds[i]) {
-					if (ColliderToTarget(bounds[i], out targetObj)) {
+				if (Physics.Raycast(transform.position, overlaps[i].ClosestPoint(transform.position) - transform.position, out hitResult, explosionRadius, 1537) && hitResult.collider == overlaps[i]) {
+					if (ColliderToTarget(overlaps[i], out targetObj)) {
 						if (targetObj != null && targetObj.Team != @params.Team) {
 
 							targetObj.Hit(@params.Damage, @params.Sender);

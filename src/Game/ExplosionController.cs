@@ -74,7 +74,7 @@ public class ExplosionController : MonoBehaviour
         var hitInfos =Physics.SphereCastAll(point, radius, Vector3.up, 0.0f, 3585);
 
         if(hitInfos != null) {
-            var hasArenaTouch = false;
+            var hasLodTouch = false;
             var targets = new List<Destroyable>();
             var dists = new List<float>();
             var ridBodies = new List<Rigidbody>();
@@ -85,10 +85,10 @@ public class ExplosionController : MonoBehaviour
                 }
 
                 if (target != null && target != sender && target != except && !targets.Contains(target)) {
-                    var arenaTouch = target as Game.Objects.Buildings.LOD;
-                    if (arenaTouch != null) {
-                        arenaTouch.Hit(damage, sender);
-                        hasArenaTouch = true;
+                    var lodTouch = target as Game.Objects.Buildings.LOD;
+                    if (lodTouch != null) {
+                        lodTouch.Hit(damage, sender);
+                        hasLodTouch = true;
                     }
                     targets.Add(target);
                     dists.Add(hitInfos[i].distance);
@@ -100,7 +100,7 @@ public class ExplosionController : MonoBehaviour
                 }
             }
 
-            if (hasArenaTouch) {
+            if (hasLodTouch) {
                 ExplosionDamage(explosionForce, damage, point, sender, except);
                 return;
             }

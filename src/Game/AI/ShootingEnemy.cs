@@ -144,8 +144,8 @@ namespace Game.AI {
 
             Debug.DrawLine(from, from + direction * 100, Color.red, 1f);
 
-            if (UnityEngine.Physics.Raycast(from, direction, out RaycastHit ray, weaponObject.Weapon.Range, 1025)) {
-                if (ColliderToTarget(ray.collider) == target) {
+            if (UnityEngine.Physics.Raycast(from, direction, out RaycastHit hit, weaponObject.Weapon.Range, 1025)) {
+                if (ColliderToTarget(hit.collider) == target) {
                     isTargetVisible = true;
                     return;
                 }

@@ -69,7 +69,7 @@ public class ExplosionController : MonoBehaviour
             return;
         }
 
-        var radius = explosionForce * 0.00003f;
+        var radius = explosionForce * Data.Constants.EXPLOSION_FORCE_DAMPING;
 
         var hitInfos =Physics.SphereCastAll(point, radius, Vector3.up, 0.0f, 3585);
 

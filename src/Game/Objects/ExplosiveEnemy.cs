@@ -108,7 +108,7 @@ namespace Game.Objects
 
                 if (rootRigid != null) partRigid.velocity = rootRigid.velocity;
                 partRigid.useGravity = true;
-                partRigid.AddExplosionForce(explosionForce, transform.position, explosionForce * 0.00003f);
+                partRigid.AddExplosionForce(explosionForce, transform.position, explosionForce * Data.Constants.EXPLOSION_FORCE_DAMPING);
             }
         }
 

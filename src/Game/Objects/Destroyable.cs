@@ -78,8 +78,7 @@ namespace Game.Objects
                 {
                     for (var i = 0; i < colls.Length; i++)
                     {
-                        var coll = colls[i];
-                        AddCollider(coll);
+                        AddCollider(colls[i]);
                     }
                 }
 

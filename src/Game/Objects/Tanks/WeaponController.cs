@@ -144,8 +144,8 @@ public class WeaponController : MonoBehaviour
         float velocity01 = velocity.magnitude / tank.Physics.MaxSpeed;
         float angularVelocity01 = angularVelocity.magnitude / tank.Physics.MaxRotateSpeed;
 
-        float linear = velocity01 * velocity01 * 4f;
-        float angular = angularVelocity01 * angularVelocity01 * 6f;
+        float linear = velocity01 * velocity01 * Constants.SCATTER_GAIN_MOVE;
+        float angular = angularVelocity01 * angularVelocity01 * Constants.SCATTER_GAIN_ROTATE;
 
         float scatterModificator = (linear + angular) * Time.deltaTime;
 
@@ -206,9 +206,8 @@ public class WeaponController : MonoBehaviour
         {
             if (weaponInfo.Cooldown <= 0f && (unlimitedAmmo || weaponInfo.Ammo > 0))
             {
-                var tmpPurpose = purpose;
-                weaponInfo.WeaponObject.Shoot(tank, tank.Team, () => { return GetScatterAngle(tmpPurpose); },
-                    () => { AddScatter(tmpPurpose); });
+                weaponInfo.WeaponObject.Shoot(tank, tank.Team, () => { return GetScatterAngle(purpose); },
+                    () => { AddScatter(purpose); });
                 weaponInfo.Cooldown = weaponInfo.Weapon.GetReload(ownerLevel) *
                                       tank.ParamsManager[TankInfo.TankStat.StatType.Reload];
 
@@ -309,20 +308,20 @@ public class WeaponController : MonoBehaviour
         var gun = weaponInfo.WeaponObject.transform;
 
         // gun vertical turn
-        var normalAngle2 = gun.localEulerAngles.NormolizedAngle();
+        var gunNormalAngle = gun.localEulerAngles.NormolizedAngle();
         gun.rotation = Quaternion.RotateTowards(
             gun.rotation,
             Quaternion.LookRotation(
                 targetPoint + (gun.position - weaponInfo.WeaponObject.ShootPoint.position) - gun.position,
                 head.up),
             weaponInfo.Place.RotateSpeed.y * 3f);
-        var turn2 = gun.localEulerAngles.NormolizedAngle() - normalAngle2;
-        localTurn = Mathf.Abs(turn2.x) / weaponInfo.Place.RotateSpeed.y;
+        var gunTurn = gun.localEulerAngles.NormolizedAngle() - gunNormalAngle;
+        localTurn = Mathf.Abs(gunTurn.x) / weaponInfo.Place.RotateSpeed.y;
         if (localTurn > 1f)
-            turn2.x -= turn2.x / localTurn;
+            gunTurn.x -= gunTurn.x / localTurn;
         else
-            turn2.x = 0f;
-        gun.localEulerAngles -= turn2;
+            gunTurn.x = 0f;
+        gun.localEulerAngles -= gunTurn;
 
         var angle = gun.localEulerAngles.NormolizedAngle();
         if (angle.x > weaponInfo.Place.MaxAngle.y)

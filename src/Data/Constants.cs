@@ -119,7 +119,7 @@ namespace Data
                 }
                 else if (lv == 3)
                 {
-                    expToLevelMass[lv] = RAM_DAMAGE_KOEF;
+                    expToLevelMass[lv] = 3000f;
                 }
                 else
                 {

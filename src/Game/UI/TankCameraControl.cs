@@ -110,7 +110,7 @@ namespace Game.UI
             get
             {
                 RaycastHit hit;
-                float distance = 1000f;
+                float distance = Data.Constants.CAMERA_TARGET_DISTANCE;
                 if (Physics.Raycast(_currentCamera.position, _currentCamera.forward, out hit, distance, 1))
                     distance = hit.distance;
                 return _currentCamera.position + _currentCamera.forward * distance;
@@ -324,7 +324,7 @@ namespace Game.UI
         public static Vector3 GetTargetPoint(Transform targetingTransform)
         {
             RaycastHit hit;
-            float distance = 1000f;
+            float distance = Data.Constants.CAMERA_TARGET_DISTANCE;
             if (Physics.Raycast(targetingTransform.position, targetingTransform.forward, out hit, distance, 1))
                 distance = hit.distance;
             return targetingTransform.position + targetingTransform.forward * distance;
@@ -357,9 +357,9 @@ namespace Game.UI
             }
             else
             {
-                float zoomTime = (3 - CameraZoom) / 2;
+                float zoomTime = (Data.Constants.MAX_CAMERA_ZOOM - CameraZoom) / 2;
                 _zoomSequence = DOTween.Sequence();
-                _zoomSequence.Append(DOTween.To(() => CameraZoom, x => CameraZoom = x, 3, zoomTime));
+                _zoomSequence.Append(DOTween.To(() => CameraZoom, x => CameraZoom = x, Data.Constants.MAX_CAMERA_ZOOM, zoomTime));
                 _camera.transform.parent = _cameraRotation;
                 _zoomSequence.Join(_camera.transform.DOLocalMove(Vector3.zero, zoomTime));
             }

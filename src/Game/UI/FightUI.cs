@@ -19,8 +19,7 @@ namespace Game.UI
             Dordevel.Helpers.Singletons.SingletonBehaviour<HitWarning>.Instance.Init();
             Dordevel.Helpers.Singletons.SingletonBehaviour<ScoreEnd>.Instance.Show(() =>
             {
-                var tank1 = playerTank;
-                tank1.Hit(10000, null);
+                playerTank.Hit(10000, null);
             });
             Dordevel.Helpers.Singletons.SingletonBehaviour<GameInfo>.Instance.OnScoreChanged.AddListener(Dordevel.Helpers.Singletons.SingletonBehaviour<ScoreEnd>.Instance.UpdateScore);
         }

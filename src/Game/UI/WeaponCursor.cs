@@ -81,12 +81,12 @@ namespace Game.UI
 
         public Vector2 GetScreenPosition(Vector3 position)
         {
-            var z = Camera.main.WorldToScreenPoint(position);
-            if (z.z < 0)
+            var screenPoint = Camera.main.WorldToScreenPoint(position);
+            if (screenPoint.z < 0)
                 return -100 * Vector2.one;
 
-            var screenX = z.x / myCanvas.localScale.x;
-            var screenY = z.y / myCanvas.localScale.y;
+            var screenX = screenPoint.x / myCanvas.localScale.x;
+            var screenY = screenPoint.y / myCanvas.localScale.y;
 
             return new Vector2(
                 screenX,

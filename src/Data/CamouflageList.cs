@@ -105,17 +105,17 @@ namespace Data
                     }
 
                     var id = int.Parse(values[0]);
-                    CamouflageInfo weapon = null;
+                    CamouflageInfo camouflage = null;
                     for (int j = 0; j < instance.items.Count; j++)
                     {
                         if (instance.items[j].ID == id)
                         {
-                            weapon = instance.items[j];
+                            camouflage = instance.items[j];
                             break;
                         }
                     }
 
-                    if (weapon == null)
+                    if (camouflage == null)
                     {
                         throw new Exception("Unknown weapon id=" + id);
                     }
@@ -131,48 +131,48 @@ namespace Data
                         switch (tableHeader[j])
                         {
                             case "ID":
-                                weapon.ID = int.Parse(val);
+                                camouflage.ID = int.Parse(val);
                                 break;
                             case "Name":
-                                weapon.Name = val;
+                                camouflage.Name = val;
                                 break;
                             case "SortingOrder":
-                                weapon.SortingOrder = int.Parse(val);
+                                camouflage.SortingOrder = int.Parse(val);
                                 break;
                             case "PriceType":
-                                if (weapon.Price == null)
+                                if (camouflage.Price == null)
                                 {
-                                    weapon.Price = new Price();
+                                    camouflage.Price = new Price();
                                 }
 
-                                weapon.Price.Type =
+                                camouflage.Price.Type =
                                     val.ToLower().Equals("hard") ? MoneyType.Hard : MoneyType.Soft;
                                 break;
                             case "PriceValue":
-                                if (weapon.Price == null)
+                                if (camouflage.Price == null)
                                 {
-                                    weapon.Price = new Price();
+                                    camouflage.Price = new Price();
                                 }
 
-                                weapon.Price.Value = int.Parse(val);
+                                camouflage.Price.Value = int.Parse(val);
                                 break;
                             case "Damage":
-                                weapon.SetStat(TankInfo.TankStat.StatType.Damage, float.Parse(val.Replace(',', '.'), CultureInfo.InvariantCulture));
+                                camouflage.SetStat(TankInfo.TankStat.StatType.Damage, float.Parse(val.Replace(',', '.'), CultureInfo.InvariantCulture));
                                 break;
                             case "Reload":
-                                weapon.SetStat(TankInfo.TankStat.StatType.Reload, float.Parse(val.Replace(',', '.'), CultureInfo.InvariantCulture));
+                                camouflage.SetStat(TankInfo.TankStat.StatType.Reload, float.Parse(val.Replace(',', '.'), CultureInfo.InvariantCulture));
                                 break;
                             case "Health":
-                                weapon.SetStat(TankInfo.TankStat.StatType.Health, float.Parse(val.Replace(',', '.'), CultureInfo.InvariantCulture));
+                                camouflage.SetStat(TankInfo.TankStat.StatType.Health, float.Parse(val.Replace(',', '.'), CultureInfo.InvariantCulture));
                                 break;
                             case "Speed":
-                                weapon.SetStat(TankInfo.TankStat.StatType.Speed, float.Parse(val.Replace(',', '.'), CultureInfo.InvariantCulture));
+                                camouflage.SetStat(TankInfo.TankStat.StatType.Speed, float.Parse(val.Replace(',', '.'), CultureInfo.InvariantCulture));
                                 break;
                             case "Mobility":
-                                weapon.SetStat(TankInfo.TankStat.StatType.Mobility, float.Parse(val.Replace(',', '.'), CultureInfo.InvariantCulture));
+                                camouflage.SetStat(TankInfo.TankStat.StatType.Mobility, float.Parse(val.Replace(',', '.'), CultureInfo.InvariantCulture));
                                 break;
                             case "Armor":
-                                weapon.SetStat(TankInfo.TankStat.StatType.Armor, float.Parse(val.Replace(',', '.'), CultureInfo.InvariantCulture));
+                                camouflage.SetStat(TankInfo.TankStat.StatType.Armor, float.Parse(val.Replace(',', '.'), CultureInfo.InvariantCulture));
                                 break;
                         }
                     }

@@ -72,9 +72,9 @@ namespace Default
                 var obj = new GameObject("GlobalUpdater");
                 DontDestroyOnLoad(obj);
                 _instance = obj.AddComponent<GlobalUpdater>();
-                var x = Enum.GetValues(typeof(UpdaterType)).Length;
+                var updaterTypeCount = Enum.GetValues(typeof(UpdaterType)).Length;
                 _instance._items = new Dictionary<UpdaterType, PairCoroutineList>();
-                for (int i = 0; i < x; i++)
+                for (int i = 0; i < updaterTypeCount; i++)
                 {
                     _instance._items.Add((UpdaterType) i, new PairCoroutineList());
                 }

@@ -18,8 +18,8 @@ namespace Default
         {
             var name = new StringBuilder();
             name.Append("Player#");
-            var num = Random.Range(2759, 98462);
-            name.Append(num);
+            var playerNumber = Random.Range(2759, 98462);
+            name.Append(playerNumber);
             for (int i = 0; i < name.Length; i++)
             {
                 if (name[i] == '\r' || name[i] == '\t' || name[i] == '\n')

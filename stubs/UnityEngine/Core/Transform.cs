@@ -42,12 +42,12 @@ namespace UnityEngine
 
         public Vector3 forward
         {
-            get => rotation * new Vector3(0f, 0f, 1f);
-            set => rotation = Quaternion.LookRotation(value, new Vector3(0f, 1f, 0f));
+            get => rotation * Vector3.forward;
+            set => rotation = Quaternion.LookRotation(value, Vector3.up);
         }
 
-        public Vector3 up => rotation * new Vector3(0f, 1f, 0f);
-        public Vector3 right => rotation * new Vector3(1f, 0f, 0f);
+        public Vector3 up => rotation * Vector3.up;
+        public Vector3 right => rotation * Vector3.right;
 
         public Vector3 TransformPoint(Vector3 point)
         {

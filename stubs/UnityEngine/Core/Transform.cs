@@ -123,7 +123,7 @@ namespace UnityEngine
             var t = this;
             foreach (var part in n.Split('/'))
             {
-                var found = (Transform)null;
+                Transform found = null;
                 foreach (var c in t.children)
                 {
                     if (c.m_go.name == part && !c.destroyed)

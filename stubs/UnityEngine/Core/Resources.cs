@@ -30,10 +30,9 @@ namespace UnityEngine
 
         public static Object Load(string path, Type systemTypeInstance)
         {
-            var type = systemTypeInstance;
             if (Engine.prefabs.TryGetValue(path, out var go) && go)
             {
-                return type.IsInstanceOfType(go) ? go : go.GetComponent(type);
+                return systemTypeInstance.IsInstanceOfType(go) ? go : go.GetComponent(systemTypeInstance);
             }
             if (!cache.TryGetValue(path, out var loaded))
             {
@@ -41,12 +40,12 @@ namespace UnityEngine
             }
             foreach (var o in loaded)
             {
-                if (o && type.IsInstanceOfType(o))
+                if (o && systemTypeInstance.IsInstanceOfType(o))
                 {
                     return o;
                 }
             }
-            var r = FromFile(path, type);
+            var r = FromFile(path, systemTypeInstance);
             if (r is not null)
             {
                 loaded.Add(r);

@@ -613,16 +613,16 @@ namespace UnityEngine
                     }
                     continue;
                 }
-                object y = top.Current;
+                object yielded = top.Current;
                 co.setTick = tick;
                 co.setFrame = frameCount;
                 co.on = null;
-                if (y is IEnumerator nested)
+                if (yielded is IEnumerator nested)
                 {
                     co.stack.Push(nested);
                     continue;
                 }
-                if (y is Coroutine other)
+                if (yielded is Coroutine other)
                 {
                     if (other.done)
                     {
@@ -633,7 +633,7 @@ namespace UnityEngine
                     other.waiters.Add(co);
                     return;
                 }
-                if (y is AsyncOperation op)
+                if (yielded is AsyncOperation op)
                 {
                     if (op.isDone)
                     {
@@ -643,13 +643,13 @@ namespace UnityEngine
                     co.on = op;
                     return;
                 }
-                if (y is WaitForSeconds w)
+                if (yielded is WaitForSeconds w)
                 {
                     co.wait = WaitSeconds;
                     co.until = Now + w.seconds;
                     return;
                 }
-                co.wait = y is WaitForFixedUpdate ? WaitFixed : y is WaitForEndOfFrame ? WaitEndOfFrame : WaitFrame;
+                co.wait = yielded is WaitForFixedUpdate ? WaitFixed : yielded is WaitForEndOfFrame ? WaitEndOfFrame : WaitFrame;
                 return;
             }
         }
@@ -681,26 +681,26 @@ namespace UnityEngine
                 {
                     continue;
                 }
-                bool go;
+                bool ready;
                 switch (co.wait)
                 {
                     case WaitFrame:
-                        go = phase == WaitFrame && co.setFrame < frameCount;
+                        ready = phase == WaitFrame && co.setFrame < frameCount;
                         break;
                     case WaitSeconds:
-                        go = phase == WaitFrame && co.setFrame < frameCount && time + 1e-6 >= co.until;
+                        ready = phase == WaitFrame && co.setFrame < frameCount && time + 1e-6 >= co.until;
                         break;
                     case WaitRoutine:
-                        go = phase == WaitFrame && ((Coroutine)co.on).done;
+                        ready = phase == WaitFrame && ((Coroutine)co.on).done;
                         break;
                     case WaitAsync:
-                        go = phase == WaitFrame && ((AsyncOperation)co.on).isDone;
+                        ready = phase == WaitFrame && ((AsyncOperation)co.on).isDone;
                         break;
                     default:
-                        go = phase == co.wait;
+                        ready = phase == co.wait;
                         break;
                 }
-                if (go)
+                if (ready)
                 {
                     Advance(co);
                 }

@@ -267,9 +267,9 @@ namespace UnityEngine
             int radius = mat == null ? 0 : (int)MathF.Round(MathF.Abs(mat.BlurSize()));
             if (radius > 0)
             {
-                var tmp = new Color[dst.Length];
-                BoxPass(dst, tmp, dw, dh, 1, dw, radius);
-                BoxPass(tmp, dst, dh, dw, dw, 1, radius);
+                var rowsBlurred = new Color[dst.Length];
+                BoxPass(dst, rowsBlurred, dw, dh, 1, dw, radius);
+                BoxPass(rowsBlurred, dst, dh, dw, dw, 1, radius);
             }
         }
 

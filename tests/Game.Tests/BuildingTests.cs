@@ -125,8 +125,8 @@ namespace Game.Tests
             Engine.Run(1.1f);
             Assert.False(hider.gameObject.activeSelf || lodHider.gameObject.activeSelf);
 
-            var camera = Camera.main.transform.position.z;
-            hider.transform.position = lodHider.transform.position = new Vector3(0, 0, camera + 50);
+            var cameraZ = Camera.main.transform.position.z;
+            hider.transform.position = lodHider.transform.position = new Vector3(0, 0, cameraZ + 50);
             Engine.Run(1f);
             Assert.True(hider.gameObject.activeSelf && lodHider.gameObject.activeSelf);
             Assert.True(full.activeSelf && !lod.gameObject.activeSelf);

@@ -35,11 +35,11 @@ namespace Game.Tests
             plugin.SendEventRewardReceived("coins");
             plugin.SendEventNewCreatureWasOpened("tank");
 
-            const string p1 = "parameter 1=1", p2 = p1 + ",parameter 2=2", p3 = p2 + ",parameter 3=3";
+            const string oneParameter = "parameter 1=1", twoParameters = oneParameter + ",parameter 2=2", threeParameters = twoParameters + ",parameter 3=3";
             Assert.Equal(new[]
             {
-                "e0 a=1,b=", "e1 a=1,b=", "e2", "e3", "e5 " + p1, "e6 " + p2, "e7 " + p2, "e9 " + p3,
-                "e10 " + p3 + ",parameter 4=4", "e11 " + p3 + ",parameter 4=4", "Session_Start a=1,b=",
+                "e0 a=1,b=", "e1 a=1,b=", "e2", "e3", "e5 " + oneParameter, "e6 " + twoParameters, "e7 " + twoParameters, "e9 " + threeParameters,
+                "e10 " + threeParameters + ",parameter 4=4", "e11 " + threeParameters + ",parameter 4=4", "Session_Start a=1,b=",
                 "ReachLevel_4", "RequestReward_coins", "ReceiveReward_coins", "Open creature_tank"
             }, Amplitude.Instance.Events.Select(e => e.Name + (e.Properties == null ? "" :
                 " " + string.Join(",", e.Properties.Select(p => p.Key + "=" + p.Value)))));
